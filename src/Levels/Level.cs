@@ -1,0 +1,338 @@
+using Microsoft.Xna.Framework.Graphics;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.Xna.Framework;
+using Parkza.Engine;
+using ParkzaEditor;
+using Microsoft.Xna.Framework.Input;
+using System.Xml.Linq;
+using System.Xml.Serialization;
+namespace Parkza
+{
+    public class Level
+    {
+        public const int MaxTime = 65;
+        public List<Ball> Balls = new List<Ball>();
+        public List<BallSpawner> Ballspawners = new List<BallSpawner>();
+        public List<PowerupSpawner> Powerupspawners = new List<PowerupSpawner>();
+        public List<Shot> Shots = new List<Shot>();
+        public List<PowerUp> PowerUps = new List<PowerUp>();
+        public List<Platform> Platform = new List<Platform>();
+        public List<Ladder> Ladders = new List<Ladder>();
+
+        public List<EffectState> EffectStates = new List<EffectState>();
+        public ContentSystem content;
+        
+        private List<Ball> ballQueue = new List<Ball>();
+        public Texture2D Background { get; set; }
+        public BackgroundAnim BackgroundAnim { get; set; }
+        public TimeStamp LevelTime { get; set; }
+        public int LevelScore { get; set; }
+        public string LevelName{get;set;}
+
+        public Level()
+        {
+            this.LevelName = string.Empty;
+            this.content = new ContentRepository().GetContentManager();
+            this.LevelTime = new TimeStamp();
+            this.LevelTime.Start(Level.MaxTime*1000);
+            List<StartPositionData> data = new List<StartPositionData>();
+            data.Add(new StartPositionData(new Point(600, 624), 0));
+            data.Add(new StartPositionData(new Point(680, 624), 1));
+            data.Add(new StartPositionData(new Point(760, 624), 2));
+            data.Add(new StartPositionData(new Point(520, 624), 3));
+            this.StartPositions = data;
+        }
+
+        internal void SetPlayerStartPositon(Player p)
+        {
+            p.CurrentLadder = null;
+            if (p.PlayerID < this.StartPositions.Count)
+                p.Position = StartPositions[p.PlayerID].Position.ToVector();
+            else
+                p.Position = new Vector2(600, 624);
+        }
+        public void AddBall(Ball ball)
+        {
+            this.Balls.Add(ball);
+        }
+        public void AddBallSpawner(BallSpawner ball)
+        {
+            this.Ballspawners.Add(ball);
+        }
+        public void AddPowerupSpawner(PowerupSpawner ball)
+        {
+            this.Powerupspawners.Add(ball);
+        }
+        public void AddPlatform(Platform platform)
+        {
+            this.Platform.Add(platform);
+        }
+        internal void AddBalls(List<Ball> newBalls)
+        {
+            this.Balls.AddRange(newBalls);
+        }
+
+        public void AddShot(Shot shot)
+        {
+            this.Shots.Add(shot);
+        }
+
+        public void AddPowerUp(PowerUp powerup)
+        {
+            PowerUps.Add(powerup);
+        }
+
+        internal void RemoveDeletedObjects()
+        {
+            Utility.RemoveAllXbox(this.Platform, p => p.WantsToBeRemoved);
+            Utility.RemoveAllXbox(this.PowerUps, p => p.WantsToBeRemoved);
+            Utility.RemoveAllXbox(this.Balls, p => p.WantsToBeRemoved);
+            Utility.RemoveAllXbox(this.Ballspawners, p => p.WantsToBeRemoved);
+            Utility.RemoveAllXbox(this.Shots, p => p.WantsToBeRemoved);
+        }
+
+        internal void GivePowerUp(Player player, PowerUpType powerUpType)
+        {
+            if (powerUpType == PowerUpType.She)
+            {
+                Model.Global.StateChangeHandler.SinglePlayerGameFinished();
+            }
+
+            if (powerUpType == PowerUpType.Sticky)
+            {
+                player.EquippedWeapon = WeaponType.Sticky;
+            }
+            else if (powerUpType == PowerUpType.Double)
+            {
+                player.EquippedWeapon = WeaponType.Double;
+            }
+            else if (powerUpType == PowerUpType.Time)
+            {
+                this.LevelTime.AddTime(15*1000);
+            }
+            else if (powerUpType == PowerUpType.Cannon)
+            {
+                player.EquippedWeapon = WeaponType.Cannon;
+            }
+            else if (powerUpType == PowerUpType.Shield)
+            {
+                player.Shield = 1;
+            }
+            else if (powerUpType == PowerUpType.Lazer)
+            {
+                player.EquippedWeapon = WeaponType.Lazer;
+            }
+            else if (powerUpType == PowerUpType.Claymore)
+            {
+                player.EquippedWeapon = WeaponType.Claymore;
+                player.Claymores += 3;
+            }
+            else if (powerUpType == PowerUpType.Sleep)
+            {
+                foreach (var ball in Balls)
+                {
+                    ball.StartSleep();
+                }
+            }
+            else if (powerUpType == PowerUpType.Explosion)
+            {
+                foreach (var ball in Balls.Where(p=>p.Size!=Ball.MinimumSize))
+                {
+                    ball.StartExplosion();
+                }
+            }
+
+        }
+
+        internal void SpawnPowerup(Ball x)
+        {
+            SpawnPowerup(x.Size, Utility.Offset(x.Position, x.Width / 2, 0));
+        }
+        private bool Equal(string type, string value)
+        {
+            if (type == null || value == null)
+                return false;
+            return string.Compare(type, value, StringComparison.InvariantCultureIgnoreCase) == 0;
+        }
+        internal void SpawnPowerup(int size, Vector2 position, string type = null)
+        {
+            Level level = this;
+            if (size > Ball.ExtremeSize)
+                return;
+            int v = Utility.GetRandom(1, size > Ball.ThirdLargestSize ? 10: 9);
+            if (type != null)
+                v = -1000;
+            if (v == (int)8 || Equal(type, PowerUp.CLAYMORE))
+            {
+                level.AddPowerUp(new PowerUp(level) { texture = content.GetPowerupTexture(PowerUpType.Claymore), Type = PowerUpType.Claymore, Position = position });
+            }
+            else if (v == (int)9 || Equal(type, PowerUp.LAZER))
+            {
+                level.AddPowerUp(new PowerUp(level) { texture = content.GetPowerupTexture(PowerUpType.Lazer), Type = PowerUpType.Lazer, Position = position });
+            }
+
+            else if (v == (int)5 || Equal(type, PowerUp.SHIELD))
+            {
+                level.AddPowerUp(new PowerUp(level) { texture = content.GetPowerupTexture(PowerUpType.Shield), Type = PowerUpType.Shield, Position = position });
+            }
+            else if (v == (int)2 || Equal(type, PowerUp.SLEEP))
+            {
+                level.AddPowerUp(new PowerUp(level) { texture = content.GetPowerupTexture(PowerUpType.Sleep), Type = PowerUpType.Sleep, Position = position });
+            }
+            else if (v == 3 || Equal(type, PowerUp.STICKY))
+            {
+                level.AddPowerUp(new PowerUp(level) { texture = content.GetPowerupTexture(PowerUpType.Sticky), Type = PowerUpType.Sticky, Position = position });
+            }
+            else if (v == 4 || Equal(type, PowerUp.CANNON))
+            {
+                level.AddPowerUp(new PowerUp(level) { texture = content.GetPowerupTexture(PowerUpType.Cannon), Type = PowerUpType.Cannon, Position = position });
+            }
+
+            else if (v == 6 || Equal(type, PowerUp.EXPLOSION))
+            {
+                level.AddPowerUp(new PowerUp(level) { texture = content.GetPowerupTexture(PowerUpType.Explosion), Type = PowerUpType.Explosion, Position = position });
+            }
+            else if (v == 7 || Equal(type, PowerUp.DOUBLE))
+            {
+                level.AddPowerUp(new PowerUp(level) { texture = content.GetPowerupTexture(PowerUpType.Double), Type = PowerUpType.Double, Position = position });
+            }
+        }
+
+        internal List<Ball> Collide(Ball x, Shot collided)
+        {
+            if (collided != null)
+                collided.Remove(true);
+
+            if (x.Size > Ball.ExtremeSize)
+            {
+
+                AddPowerUp(new PowerUp(this) { 
+                    texture = content.GetPowerupTexture(PowerUpType.She), 
+                    Type = PowerUpType.She, 
+                    Position = Utility.Offset(x.Position, (x.Width / 2)-48, 0) });
+                StartShake(3, 100, 10);
+            }
+            Game1.SoundSystem.PlaySound(Model.Global.BallExplodeSound, 0.8f);
+            x.WantsToBeRemoved = true;
+            x.ShotBy = collided != null ? collided.Shooter : null;
+            float num = GetNewSize(x);
+            List<Ball> list = new List<Ball>();
+            if (x.Size != Ball.MinimumSize && Utility.GetRandomTrue(3))
+                this.SpawnPowerup(x);
+            if (num < 3.0)
+                return list;
+            int widthFromSize = Ball.GetWidthFromSize((int)num, x);
+            Vector2 vector2_1 = x.Position;
+
+
+            Vector2 vector2_2 = Utility.Offset(x.Position, x.Width - widthFromSize, 0);
+            float num1 = -4.0f;
+            Vector2 vector2_3 = new Vector2(Math.Abs(x.MovementVector.X) * 1f, num1);
+            Vector2 vector2_4 = new Vector2(Math.Abs(x.MovementVector.X) * -1f, num1);
+            list.Add(new Ball(vector2_2, vector2_3, this, x.texture, (int)num){Size = (int)num, Speed = x.Speed, Color = x.Color} );
+            list.Add(new Ball(vector2_1, vector2_4, this, x.texture, (int)num){Speed = x.Speed, Color = x.Color} );
+            foreach (var i in list)
+            {
+                if (x.Sleeping && !x.Exploding)
+                {
+                    i.Sleeping = true;
+                    i.CopyEffectTimer(x);
+                }
+            }
+            return list;
+        }
+
+        private static float GetNewSize(Ball x)
+        {
+            if (x.Size == Ball.ExtremeSize)
+            {
+                return Ball.LargestSize;
+            }
+            if (x.Size == Ball.LargestSize)
+                return Ball.NextLargestSize;
+            if (x.Size == Ball.NextLargestSize)
+                return Ball.ThirdLargestSize;
+            if (x.Size == Ball.ThirdLargestSize)
+                return Ball.MinimumSize;
+            return 0;
+        }
+
+        internal void QueueBalls(List<Ball> newBalls)
+        {
+            this.ballQueue.AddRange(newBalls);
+        }
+
+        internal void DequeBallQueue()
+        {
+            if (this.ballQueue == null || this.ballQueue.Count == 0)
+                return;
+            this.AddBalls(ballQueue);
+            this.ballQueue.Clear();
+
+        }
+
+        internal void StartEffect(short splashID, byte clearOthers)
+        {
+            if (clearOthers == 1)
+                this.EffectStates.Clear();
+            EffectStates.Add(EffectState.Splash);
+        }
+        public List<StartPositionData> StartPositions { get;  set;}
+
+        public bool OnIce { get;  set;}
+
+        public BrickTextureData BrickTexture { get; set; }
+
+        internal void RenderBackground(RenderSystem sb)
+        {
+            if (this.BackgroundAnim != null)
+            {
+                sb.Draw(this.BackgroundAnim.Get(), Point.Zero);
+            }
+            else if (Background != null)
+            {
+                sb.Draw(Background, Point.Zero);
+            }
+        }
+
+        internal void Update()
+        {
+            if (this.BackgroundAnim != null)
+            {
+                this.BackgroundAnim.Update();              
+            }
+
+            shakeTicker.Tick();
+        }
+
+        Metronome shakeTicker = new Metronome(4, 0);
+
+        public void StartShake(int takt , int tickLimit, int amount)
+        {
+            this.shakeTicker = new Metronome(takt, tickLimit);
+            this.ShakeAmount = amount;
+        }
+
+        public bool ShakeOccured
+        {
+            get
+            {
+                return this.shakeTicker.TickedLastTick;
+            }
+        }
+
+        public int PlayerSpeedOffset { get; set; }
+
+        public int ShakeAmount { get; set; }
+
+        public bool ShakeFinished
+        {
+            get
+            {
+                return this.shakeTicker.Finished;
+            }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Parkza
+{
+  static class world
+  {
+    public static WorldState CurrentState
+    {
+      get;
+      set;
+    }
+  }
+}

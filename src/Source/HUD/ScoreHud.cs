@@ -1,0 +1,19 @@
+using Microsoft.Xna.Framework;
+using Parkza.Engine;
+using Parkza.Model;
+using Microsoft.Xna.Framework.Graphics;
+using Utility = Parkza.Engine.Utility;
+namespace Parkza.View
+{
+    internal class ScoreHud : HUD
+    {
+        private NumberRenderer renderer = new NumberRenderer(null);
+
+        public override void Render(SpriteBatch sb, Level level)
+        {
+            int v = (Global.Score);
+            string score = Utility.FillOutWithLeadingZeroes(v, 7);
+            renderer.Render(sb, score, new Point(528, 10), 32, 32);
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using Utility = Parkza.Engine.Utility;
+namespace Parkza
+{
+    public enum Direction
+    {
+        Left,
+        Right,
+        Up,
+        Down,
+        UpRight,
+        DownRight,
+        UpLeft,
+        DownLeft
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+using Microsoft.Xna.Framework;
+using Parkza.Engine;
+using Utility = Parkza.Engine.Utility;
+namespace Parkza
+{
+    public enum PowerUpType : short
+    {
+        Sticky,
+        Time,
+        Double,
+        Cannon,
+        Shield,
+
+        Explosion,
+
+        Sleep,
+
+        Lazer,
+
+        Claymore,
+
+        She
+
+    }
+}

@@ -1,0 +1,8 @@
+using Parkza.Model;
+namespace Parkza
+{
+    public interface Updatable
+    {
+        void Update();
+    }
+}
