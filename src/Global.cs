@@ -1,6 +1,5 @@
 using System;
-using Parkza.Graphics;
-using Parkza.Scripting;
+using Scripting;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.GamerServices;
@@ -63,6 +62,7 @@ namespace Parkza.Model
 			TextGetter.Initialize();
 			KeyboardReader.Initialize(window);
 			Universe = new Universe();
+			Font = Content.Get<SpriteFont>("font");
 			Console = new GameConsole(new Rectangle(0, 500, 1280, 220));
 			LevelSkipEnabled = Content.GetTexture("buttons\\levelskipenabled");
 			ScriptEngine = new ScriptEngine(Console, Universe);

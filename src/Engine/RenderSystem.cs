@@ -14,7 +14,7 @@ namespace Parkza.Engine
             this.height = height;
         }
 
-        public static RenderSystem GetRenderSystem(SpriteBatch sb)
+        public static RenderSystem GetRenderSystem(SpriteBatch sb = null)
         {
            var gameboyScreen = new RenderSystem(1280, 720, new Rectangle(120, 62, 1040, 585));
             gameboyScreen.SpriteBatch = sb;

@@ -277,7 +277,7 @@ namespace Parkza
         {
             if (clearOthers == 1)
                 this.EffectStates.Clear();
-            EffectStates.Add(EffectState.Splash);
+            EffectStates.Add((EffectState)splashID);
         }
         public List<StartPositionData> StartPositions { get;  set;}
 

@@ -10,7 +10,10 @@ namespace Parkza
     {
       MapTestMode = false;
       using (Game1 game = new Game1())
+      {
+      VirtualGamePads.Attach(game);
       game.Run();
+      }
     }
 
     public static void StartGame(XElement elem)

@@ -816,7 +816,7 @@ public static void Draw(this SpriteBatch sb, Texture2D t, int x, int y)
             return (Direction)GetRandom(0, 7);
         }
 
-        internal static string FillOutWithLeadingZeroes(int str, int length)
+        internal static string FillOutWithLeadingZeroes(this int str, int length)
         {
             string ret = str.ToString();
             int diff = length - ret.Length;

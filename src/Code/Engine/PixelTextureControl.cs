@@ -56,7 +56,7 @@ namespace Parkza.Engine
 
         public void Init(PixelTextureControlTypeEnum type)
         {
-            if (type == PixelTextureControlTypeEnum.ColByCol)
+            if (type == PixelTextureControlTypeEnum.LeftToRight)
             {
                 for (int x = 0; x < texture.Width; x++)
                 {

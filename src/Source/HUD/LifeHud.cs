@@ -2,7 +2,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Parkza.Engine;
 using Parkza.Model;
-using Utility = Parkza.Engine.Utility;
+using Utility = Parkza.Utility;
 namespace Parkza.View
 {
     using System.Linq;

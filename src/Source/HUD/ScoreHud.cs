@@ -2,7 +2,7 @@ using Microsoft.Xna.Framework;
 using Parkza.Engine;
 using Parkza.Model;
 using Microsoft.Xna.Framework.Graphics;
-using Utility = Parkza.Engine.Utility;
+using Utility = Parkza.Utility;
 namespace Parkza.View
 {
     internal class ScoreHud : HUD

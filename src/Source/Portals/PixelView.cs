@@ -2,7 +2,7 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Parkza.Engine;
-using Utility = Parkza.Engine.Utility;
+using Utility = Parkza.Utility;
 namespace Parkza.Engine
 {
     internal enum PixelTextureControlTypeEnum

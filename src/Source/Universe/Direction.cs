@@ -1,7 +1,7 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Utility = Parkza.Engine.Utility;
+using Utility = Parkza.Utility;
 namespace Parkza
 {
     public enum Direction

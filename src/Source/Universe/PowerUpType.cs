@@ -1,7 +1,7 @@
 using System;
 using Microsoft.Xna.Framework;
 using Parkza.Engine;
-using Utility = Parkza.Engine.Utility;
+using Utility = Parkza.Utility;
 namespace Parkza
 {
     public enum PowerUpType : short

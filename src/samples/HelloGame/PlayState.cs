@@ -80,7 +80,7 @@ namespace Parkza
 		private Texture2D _dropPauseTextured;
 		private Texture2D _leaveGame;
 
-		public PlayState(int level, bool deathmatchstate, string script = null)
+		public PlayState(int level, bool deathmatchstate = false, string script = null)
 		{
 			content = new ContentRepository().GetContentManager();
 			renderSystem = RenderSystem.GetRenderSystem();

@@ -44,7 +44,7 @@ namespace Parkza.Engine.Scripting
             {
                 script = script + ".script";
             }
-            return @"content\scripts\" + script;
+            return Path.Combine("Content", "scripts", script);
         }
 
         public void Save(string script)

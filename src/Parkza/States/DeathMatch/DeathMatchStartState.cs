@@ -198,8 +198,8 @@ namespace Parkza
         public void Render(SpriteBatch sb)
         {
             Utility.Draw(sb, background, Point.Zero);
-            stringRenderer.Render(sb, deathMatchLevels[currentLevel].Name, new Point(590, 178), size:24, spacing:24);
-            numberRenderer.Render(sb, startLife.ToString(), new Point(585, 250), size: 30, spacing: 30);
+            stringRenderer.Render(sb, deathMatchLevels[currentLevel].Name, new Point(590, 178), letterWidth: 24, letterHeight: 24);
+            numberRenderer.Render(sb, startLife.ToString(), new Point(585, 250), letterWidth: 30, letterHeight: 30);
             int xPos = rowSelected == 0 ? 160 : 235;
             int thumbstickRight = rowSelected == 0 ? 915 : 640;
             Utility.Draw(sb, thumbstickL, new Point(500, xPos));
@@ -217,10 +217,10 @@ namespace Parkza
                 Player p = Global.Players.Count > i ? Global.Players[i] : null;
                 if (p != null && p.InGame)
                 {
-                    stringRenderer.Render(sb, p.Name, new Point(textYPos, yPos), size: 16, spacing: 16, color:p.GetColor());
+                    stringRenderer.Render(sb, p.Name, new Point(textYPos, yPos), letterWidth: 16, letterHeight: 16, color:p.GetColor());
 
                     Utility.Draw(sb, toleaveTexture, textYPos + 264, yPos, Color.White);
-                    numberRenderer.Render(sb, p.DeathMatchScore.ToString(), new Point(840, yPos), size:24, spacing:24);
+                    numberRenderer.Render(sb, p.DeathMatchScore.ToString(), new Point(840, yPos), letterWidth: 24, letterHeight: 24);
 
                     if (p.DeathMatchScore != 0)
                     {

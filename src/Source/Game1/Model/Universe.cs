@@ -1,4 +1,5 @@
-using Parkza.Scripting;
+using System.Linq;
+using Scripting;
 
 namespace Parkza
 {
@@ -9,7 +10,11 @@ namespace Parkza
 
         public object GetObjectById(int id)
         {
-            return null;
+            if (CurrentLevel == null)
+                return null;
+            return CurrentLevel.Balls.Cast<GameObject>().Concat(CurrentLevel.Ballspawners).Concat(CurrentLevel.Powerupspawners)
+                .Concat(CurrentLevel.Shots).Concat(CurrentLevel.PowerUps).Concat(CurrentLevel.Platform).Concat(CurrentLevel.Ladders)
+                .FirstOrDefault(p => p.ID == id);
         }
         public object GetObjectById(string id)
         {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Parkza;
 using Parkza.Model;
-using Parkza.Extensions;
 
 namespace Scripting
 {

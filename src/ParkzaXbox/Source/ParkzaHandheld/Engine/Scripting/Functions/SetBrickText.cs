@@ -31,7 +31,7 @@ namespace Parkza.Engine.Scripting.Functions
                 p.TryGetNumber(3, out z);
 
                                                 
-                Universe.CurrentLevel.BrickTexture = new Parkza.Model.BrickTextureData(w, x, y, z);
+                Universe.CurrentLevel.BrickTexture = new Parkza.Engine.BrickTextureData(w, x, y, z);
 
               return null;
             }
@@ -47,7 +47,7 @@ namespace Parkza.Engine.Scripting.Functions
             x = int.Parse(yval);
             y = 94;
             z = 100;
-            Universe.CurrentLevel.BrickTexture = new Parkza.Model.BrickTextureData(w, x, y, z);
+            Universe.CurrentLevel.BrickTexture = new Parkza.Engine.BrickTextureData(w, x, y, z);
 
             return null;
         }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Parkza.Model;
-using Parkza.Extensions;
 using Parkza.Engine.Scripting.Functions;
 using Scripting;
 

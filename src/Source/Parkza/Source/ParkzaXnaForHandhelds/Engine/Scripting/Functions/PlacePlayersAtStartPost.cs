@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Parkza.Model;
-using Parkza.Extensions;
 using Scripting;
 
 namespace Parkza.Engine.Scripting.Functions
