@@ -1,0 +1,232 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+using System.Text;
+using System.Threading;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Parkza.Model;
+using Parkza.States;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Parkza.Tests
+{
+    [CollectionDefinition("game")]
+    public class GameCollection : ICollectionFixture<GameFixture>
+    {
+    }
+
+    /// <summary>
+    /// One real Game1 with three virtual pads, stepped frame by frame on a thread of its own.
+    /// Keys and typed text reach it as SDL events, as a player's would.
+    /// </summary>
+    public class GameFixture : IDisposable
+    {
+        [DllImport("libSDL2-2.0.so.0")]
+        static extern int SDL_PushEvent(byte[] sdlEvent);
+
+        [DllImport("libSDL2-2.0.so.0")]
+        static extern void SDL_ShowWindow(IntPtr window);
+
+        readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
+        readonly Thread thread;
+        Action pumpEvents;
+
+        internal Game1 Game { get; private set; }
+        internal IState StartState { get; private set; }
+
+        public GameFixture()
+        {
+            Environment.SetEnvironmentVariable("PARKZA_SAVE_DIR", Path.Combine(Path.GetTempPath(), "parkza-tests-" + Guid.NewGuid()));
+            Environment.SetEnvironmentVariable("PARKZA_GAMEPADS", "3");
+            thread = new Thread(() => { foreach (var action in work.GetConsumingEnumerable()) action(); });
+            thread.Start();
+            Do(() =>
+            {
+                Game = new Game1();
+                VirtualGamePads.Attach(Game);
+                Game.IsFixedTimeStep = false;
+                var platform = typeof(Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
+                pumpEvents = (Action)platform.GetType().GetMethod("SdlRunLoop", BindingFlags.NonPublic | BindingFlags.Instance).CreateDelegate(typeof(Action), platform);
+                Game.RunOneFrame();
+                SDL_ShowWindow(Game.Window.Handle);
+                StartState = Global.StateMachine.CurrentState;
+            });
+        }
+
+        public void Do(Action action)
+        {
+            if (Thread.CurrentThread == thread)
+            {
+                action();
+                return;
+            }
+            ExceptionDispatchInfo error = null;
+            using (var done = new ManualResetEventSlim())
+            {
+                work.Add(() =>
+                {
+                    try { action(); }
+                    catch (Exception e) { error = ExceptionDispatchInfo.Capture(e); }
+                    done.Set();
+                });
+                done.Wait();
+            }
+            if (error != null)
+                error.Throw();
+        }
+
+        public T Get<T>(Func<T> read)
+        {
+            T value = default(T);
+            Do(() => value = read());
+            return value;
+        }
+
+        public void Frames(int count)
+        {
+            Do(() =>
+            {
+                for (int i = 0; i < count; i++)
+                {
+                    pumpEvents();
+                    Game.Tick();
+                }
+            });
+        }
+
+        /// <summary>Runs frames until the condition holds; false after the timeout.</summary>
+        public bool Until(Func<bool> condition, double seconds = 10)
+        {
+            var end = DateTime.Now.AddSeconds(seconds);
+            while (!Get(condition))
+            {
+                if (DateTime.Now > end)
+                    return false;
+                Frames(1);
+            }
+            return true;
+        }
+
+        /// <summary>The current state's name, for failure messages.</summary>
+        public string State
+        {
+            get { return Get(() => Global.StateMachine.Empty ? "none" : Global.StateMachine.CurrentState.GetType().Name); }
+        }
+
+        internal bool UntilState<T>(double seconds = 10) where T : class
+        {
+            return Until(() => !Global.StateMachine.Empty && Global.StateMachine.CurrentState is T, seconds);
+        }
+
+        public void Key(Keys key, bool down)
+        {
+            var sdlEvent = new byte[56];
+            BitConverter.GetBytes(down ? 0x300 : 0x301).CopyTo(sdlEvent, 0);
+            sdlEvent[12] = (byte)(down ? 1 : 0);
+            BitConverter.GetBytes(SdlKeycode(key)).CopyTo(sdlEvent, 20);
+            SDL_PushEvent(sdlEvent);
+        }
+
+        public void Press(Keys key)
+        {
+            Frames(1);
+            Key(key, true);
+            Frames(2);
+            Key(key, false);
+            Frames(2);
+        }
+
+        /// <summary>Presses the key until the condition holds; false after the timeout.</summary>
+        public bool PressUntil(Keys key, Func<bool> condition, double seconds = 20)
+        {
+            var end = DateTime.Now.AddSeconds(seconds);
+            while (!Get(condition))
+            {
+                if (DateTime.Now > end)
+                    return false;
+                if (Get(() => Global.StateMachine.CurrentState is FadeState || Global.StateMachine.CurrentState is FadeInState))
+                    Frames(1);
+                else
+                    Press(key);
+            }
+            return true;
+        }
+
+        public void Type(string text)
+        {
+            foreach (var c in text)
+            {
+                var sdlEvent = new byte[56];
+                BitConverter.GetBytes(0x303).CopyTo(sdlEvent, 0);
+                Encoding.UTF8.GetBytes(c.ToString()).CopyTo(sdlEvent, 12);
+                SDL_PushEvent(sdlEvent);
+                Frames(1);
+            }
+        }
+
+        public void Pad(PlayerIndex pad, Buttons button)
+        {
+            Frames(1);
+            VirtualGamePads.Press(pad, button, true);
+            Frames(3);
+            VirtualGamePads.Press(pad, button, false);
+            Frames(3);
+        }
+
+        /// <summary>Player One joined and the lobby open, from wherever the game is.</summary>
+        internal Lobby Lobby()
+        {
+            if (Get(() => Global.StateMachine.CurrentState is IntroState))
+                Press(Keys.Space);
+            else
+                Do(() => Global.StateChangeHandler.GoToLobby());
+            Assert.True(UntilState<Lobby>());
+            return Get(() => (Lobby)Global.StateMachine.CurrentState);
+        }
+
+        /// <summary>Starts the campaign at the level and waits until it plays.</summary>
+        internal Level Level(int number)
+        {
+            Lobby();
+            Do(() => Global.StateChangeHandler.StartSinglePlayerCampaign(number, PlayerIndex.One));
+            Assert.True(Until(() => Global.StateMachine.CurrentState is PlayState || Global.StateMachine.CurrentState is CutsceneState), State);
+            Assert.True(PressUntil(Keys.Space, () => Global.StateMachine.CurrentState is PlayState), State);
+            return Get(() => Global.Universe.CurrentLevel);
+        }
+
+        internal Player PlayerOne
+        {
+            get { return Get(() => Global.Players.Find(p => p.PlayerIndex == PlayerIndex.One)); }
+        }
+
+        static int SdlKeycode(Keys key)
+        {
+            if (key >= Keys.A && key <= Keys.Z)
+                return (int)key + 32;
+            if (key >= Keys.F1 && key <= Keys.F12)
+                return 0x4000003A + (key - Keys.F1);
+            switch (key)
+            {
+                case Keys.Right: return 0x4000004F;
+                case Keys.Left: return 0x40000050;
+                case Keys.Down: return 0x40000051;
+                case Keys.Up: return 0x40000052;
+                case Keys.LeftControl: return 0x400000E0;
+                default: return (int)key; // Back, Tab, Enter, Escape, Space
+            }
+        }
+
+        public void Dispose()
+        {
+            Do(() => Game.Dispose());
+            work.CompleteAdding();
+            thread.Join();
+        }
+    }
+}
