@@ -23,7 +23,7 @@ fi
 export ALSOFT_DRIVERS=null
 case "${1:-start}" in
   test)
-    dotnet test tests/Parkza.Tests.csproj ;;
+    dotnet test tests/Parkza.Tests.csproj --blame-hang-timeout 10m ;;
   start)
     dotnet build src/Parkza.csproj
     cd src/bin/Debug/net8.0

@@ -45,6 +45,7 @@ namespace Parkza
             int count;
             if (!int.TryParse(Environment.GetEnvironmentVariable("PARKZA_GAMEPADS"), out count))
                 return;
+            pads.Clear();
             for (int i = 0; i < count; i++)
                 pads.Add(SDL_JoystickOpen(SDL_JoystickAttachVirtual(1, 6, sdlButtons.Length, 0)));
             game.Components.Add(new VirtualGamePads(game));

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Reflection;
@@ -7,6 +8,7 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Parkza.Model;
 using Parkza.States;
@@ -46,17 +48,42 @@ namespace Parkza.Tests
             Environment.SetEnvironmentVariable("PARKZA_GAMEPADS", "3");
             thread = new Thread(() => { foreach (var action in work.GetConsumingEnumerable()) action(); });
             thread.Start();
+            Do(Start);
+        }
+
+        void Start()
+        {
+            Program.MapTestMode = false;
+            Game = new Game1();
+            VirtualGamePads.Attach(Game);
+            Game.IsFixedTimeStep = false;
+            var platform = typeof(Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
+            pumpEvents = (Action)platform.GetType().GetMethod("SdlRunLoop", BindingFlags.NonPublic | BindingFlags.Instance).CreateDelegate(typeof(Action), platform);
+            Game.RunOneFrame();
+            SDL_ShowWindow(Game.Window.Handle);
+            StartState = Global.StateMachine.CurrentState;
+        }
+
+        /// <summary>Ends this game, runs the action on the game's thread, then starts a new game.</summary>
+        public void Restart(Action between)
+        {
             Do(() =>
             {
-                Game = new Game1();
-                VirtualGamePads.Attach(Game);
-                Game.IsFixedTimeStep = false;
-                var platform = typeof(Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
-                pumpEvents = (Action)platform.GetType().GetMethod("SdlRunLoop", BindingFlags.NonPublic | BindingFlags.Instance).CreateDelegate(typeof(Action), platform);
-                Game.RunOneFrame();
-                SDL_ShowWindow(Game.Window.Handle);
-                StartState = Global.StateMachine.CurrentState;
+                Game.Dispose();
+                // MonoGame deletes a disposed game's GL context in the next game's run loop, after SDL has
+                // restarted, and Mesa crashes there: this game's context is left alone instead.
+                ((IList)typeof(GraphicsDevice).GetField("_disposeContexts", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+                between();
+                Start();
             });
+        }
+
+        /// <summary>Asks the running game to quit, as closing its window does.</summary>
+        public static void Quit()
+        {
+            var sdlEvent = new byte[56];
+            BitConverter.GetBytes(0x100).CopyTo(sdlEvent, 0);
+            SDL_PushEvent(sdlEvent);
         }
 
         public void Do(Action action)

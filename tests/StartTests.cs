@@ -1,3 +1,7 @@
+using System;
+using System.Threading;
+using System.Xml.Linq;
+using Microsoft.Xna.Framework.Graphics;
 using Parkza.Model;
 using Xunit;
 
@@ -20,6 +24,43 @@ namespace Parkza.Tests
             Assert.NotNull(game.Get(() => Global.Font));
             Assert.NotNull(game.Get(() => Game1.SoundSystem));
             Assert.NotNull(game.Get(() => Global.Content.GetTexture("logga1")));
+        }
+
+        [Fact]
+        public void TheEditorsMapTestStartRunsTheGameAndReleasesTheContentWhenItIsClosed()
+        {
+            StateMachine before = null;
+            Texture2D white = null;
+            bool mapTest = false, released = false;
+            var closer = new Thread(() =>
+            {
+                var end = DateTime.Now.AddSeconds(30);
+                while (white == null && DateTime.Now < end)
+                {
+                    try
+                    {
+                        if (Global.StateMachine != before && Global.StateMachine.CurrentState is IntroState)
+                            white = Global.White;
+                    }
+                    catch (Exception)
+                    {
+                    }
+                    Thread.Sleep(50);
+                }
+                GameFixture.Quit();
+            });
+            game.Restart(() =>
+            {
+                before = Global.StateMachine;
+                closer.Start();
+                Program.StartGame(new XElement("level"));
+                mapTest = Program.MapTestMode;
+                released = new ContentRepository().GetContentManager() == null;
+            });
+            closer.Join();
+            Assert.NotNull(white);
+            Assert.True(mapTest);
+            Assert.True(released && white.IsDisposed);
         }
 
         [Fact]

@@ -22,14 +22,23 @@ namespace Parkza
     /// </summary>
     public static class KeyboardReader
     {
-        public static event CharEnteredHandler CharEntered;
+        private static CharEnteredHandler charEntered;
+
+        /// <summary>
+        /// Holds each handler once, however often the game starts in one process.
+        /// </summary>
+        public static event CharEnteredHandler CharEntered
+        {
+            add { charEntered -= value; charEntered += value; }
+            remove { charEntered -= value; }
+        }
 
         public static void Initialize(GameWindow window)
         {
             window.TextInput += (sender, e) =>
             {
-                if (CharEntered != null)
-                    CharEntered(sender, new CharacterEventArgs(e.Character));
+                if (charEntered != null)
+                    charEntered(sender, new CharacterEventArgs(e.Character));
             };
         }
     }
