@@ -4,7 +4,7 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 need=""
-for p in xvfb xauth libgl1-mesa-dri libsdl2-2.0-0 libopenal1 libopenal-dev libfreeimage-dev libfreetype-dev ffmpeg fonts-dejavu-core fontconfig; do
+for p in xvfb libgl1-mesa-dri libsdl2-2.0-0 libopenal1 libopenal-dev libfreeimage-dev libfreetype-dev ffmpeg fonts-dejavu-core fontconfig; do
   dpkg -s "$p" >/dev/null 2>&1 || need="$need $p"
 done
 if [ -n "$need" ]; then
@@ -15,7 +15,7 @@ for tool in ffmpeg ffprobe; do
 done
 if [ -z "${DISPLAY:-}" ]; then
   export DISPLAY=:99
-  if ! xdpyinfo >/dev/null 2>&1 && [ ! -e /tmp/.X11-unix/X99 ]; then
+  if [ ! -e /tmp/.X11-unix/X99 ]; then
     Xvfb :99 -screen 0 1280x720x24 >/dev/null 2>&1 &
     sleep 2
   fi
