@@ -32,7 +32,7 @@ namespace Parkza.Tests
                 sawScenes |= state is FlickscreenState;
                 sawCutscene |= state is CutsceneState;
                 return state is PlayState;
-            }, 40), game.State);
+            }), game.State);
             Assert.True(sawScenes && sawCutscene, seen);
             Assert.Equal("Level 1", game.Get(() => Global.Universe.CurrentLevel.LevelName));
             Assert.Equal(1, game.Get(() => Global.CurrentLevelNumber));

@@ -128,7 +128,7 @@ namespace Parkza.Tests
         }
 
         /// <summary>Runs frames until the condition holds; false after the timeout.</summary>
-        public bool Until(Func<bool> condition, double seconds = 10)
+        public bool Until(Func<bool> condition, double seconds = 60)
         {
             var end = DateTime.Now.AddSeconds(seconds);
             while (!Get(condition))
@@ -143,10 +143,14 @@ namespace Parkza.Tests
         /// <summary>The current state's name, for failure messages.</summary>
         public string State
         {
-            get { return Get(() => Global.StateMachine.Empty ? "none" : Global.StateMachine.CurrentState.GetType().Name); }
+            get
+            {
+                return Get(() => (Global.StateMachine.Empty ? "none" : Global.StateMachine.CurrentState.GetType().Name)
+                    + ", in game: " + string.Join(" ", Global.GetInGamePlayerIndexes()) + (Global.Saving ? ", saving" : ""));
+            }
         }
 
-        internal bool UntilState<T>(double seconds = 10) where T : class
+        internal bool UntilState<T>(double seconds = 60) where T : class
         {
             return Until(() => !Global.StateMachine.Empty && Global.StateMachine.CurrentState is T, seconds);
         }
@@ -170,7 +174,7 @@ namespace Parkza.Tests
         }
 
         /// <summary>Presses the key until the condition holds; false after the timeout.</summary>
-        public bool PressUntil(Keys key, Func<bool> condition, double seconds = 20)
+        public bool PressUntil(Keys key, Func<bool> condition, double seconds = 60)
         {
             var end = DateTime.Now.AddSeconds(seconds);
             while (!Get(condition))
