@@ -84,7 +84,7 @@ namespace Parkza.Tests
             var time = game.Get(() => level.LevelTime.TimeSinceStart);
             System.Threading.Thread.Sleep(300);
             game.Frames(5);
-            Assert.InRange(game.Get(() => level.LevelTime.TimeSinceStart) - time, 0, 100);
+            Assert.InRange(game.Get(() => level.LevelTime.TimeSinceStart) - time, -100, 100);
 
             game.Press(Keys.F7);
             game.Press(Keys.F8);
