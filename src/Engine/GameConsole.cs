@@ -17,10 +17,12 @@ namespace Parkza.Engine
         private Rectangle area;
         private ScriptEngine scriptEngine;
         private List<string> lines = new List<string>();
+        private LineSplitterService splitter;
 
         public GameConsole(Rectangle area)
         {
             this.area = area;
+            splitter = new LineSplitterService(new SpriteFontTextMeasurer(Global.Font));
         }
 
         public bool Visible { get; set; }
@@ -38,7 +40,6 @@ namespace Parkza.Engine
 
         public void DisplayMessage(string message)
         {
-            var splitter = new LineSplitterService(new SpriteFontTextMeasurer(Global.Font));
             lines.AddRange(splitter.GetPages(message, area.Width - 20, area.Height).SelectMany(p => p));
         }
 

@@ -70,13 +70,13 @@ namespace Parkza.Engine
 
         public bool Poll(string action)
         {
-            return keys.ContainsKey(action) && keys[action].Any(k => keyboard.IsKeyDown(k) && !lastKeyboard.IsKeyDown(k));
+            return KeyDown(action, keyboard) && !KeyDown(action, lastKeyboard);
         }
 
         public bool Poll(string action, PlayerIndex player)
         {
             return (player == PlayerIndex.One && Poll(action))
-                || (buttons.ContainsKey(action) && buttons[action].Any(b => pads[(int)player].IsButtonDown(b) && !lastPads[(int)player].IsButtonDown(b)));
+                || (ButtonDown(action, pads[(int)player]) && !ButtonDown(action, lastPads[(int)player]));
         }
 
         public bool Poll(string action, IEnumerable<PlayerIndex> players)
@@ -86,8 +86,17 @@ namespace Parkza.Engine
 
         public bool PollPushed(string action, PlayerIndex player)
         {
-            return (player == PlayerIndex.One && keys.ContainsKey(action) && keys[action].Any(k => keyboard.IsKeyDown(k)))
-                || (buttons.ContainsKey(action) && buttons[action].Any(b => pads[(int)player].IsButtonDown(b)));
+            return (player == PlayerIndex.One && KeyDown(action, keyboard)) || ButtonDown(action, pads[(int)player]);
+        }
+
+        private bool KeyDown(string action, KeyboardState state)
+        {
+            return keys.ContainsKey(action) && keys[action].Any(state.IsKeyDown);
+        }
+
+        private bool ButtonDown(string action, GamePadState state)
+        {
+            return buttons.ContainsKey(action) && buttons[action].Any(state.IsButtonDown);
         }
     }
 }
