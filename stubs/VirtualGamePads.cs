@@ -1,7 +1,8 @@
 // Stand-in for the Xbox gamepads: plugs virtual game controllers into SDL (the library MonoGame
 // already loads), so MonoGame's own GamePad sees them. PARKZA_GAMEPADS=N attaches N pads,
 // PlayerIndex One first. Pad One stays idle: player One plays with the keyboard. On this machine
-// pad Two is pressed with I/J/K/L (D-pad up/left/down/right), U (A), O (X) and P (Start).
+// pad Two is pressed with Home/End/Insert/PageDown (D-pad up/down/left/right), PageUp (A), F11 (X)
+// and F12 (Start): keys that type nothing into the console and that the game does not use.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -29,8 +30,8 @@ namespace Parkza
 
         static readonly Dictionary<Keys, Buttons> padTwoKeys = new Dictionary<Keys, Buttons>
         {
-            { Keys.I, Buttons.DPadUp }, { Keys.J, Buttons.DPadLeft }, { Keys.K, Buttons.DPadDown }, { Keys.L, Buttons.DPadRight },
-            { Keys.U, Buttons.A }, { Keys.O, Buttons.X }, { Keys.P, Buttons.Start }
+            { Keys.Home, Buttons.DPadUp }, { Keys.End, Buttons.DPadDown }, { Keys.Insert, Buttons.DPadLeft }, { Keys.PageDown, Buttons.DPadRight },
+            { Keys.PageUp, Buttons.A }, { Keys.F11, Buttons.X }, { Keys.F12, Buttons.Start }
         };
 
         static readonly List<IntPtr> pads = new List<IntPtr>();
