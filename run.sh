@@ -1,5 +1,6 @@
 #!/usr/bin/env bash
-# Parkza: "./run.sh test" builds the game and runs its tests, "./run.sh" (or "./run.sh start") starts the game.
+# Parkza: "./run.sh test" builds the game and runs its tests, "./run.sh" (or "./run.sh start") starts the game,
+# "./run.sh maptest" starts the map-test example.
 # Installs the Debian packages this machine lacks, and starts Xvfb where no display is set.
 set -euo pipefail
 cd "$(dirname "$0")"
@@ -28,4 +29,8 @@ case "${1:-start}" in
     dotnet build src/Parkza.csproj
     cd src/bin/Debug/net8.0
     PARKZA_GAMEPADS="${PARKZA_GAMEPADS:-2}" exec dotnet Parkza.dll ;;
+  maptest)
+    dotnet build examples/MapTest/MapTest.csproj
+    cd examples/MapTest/bin/Debug/net8.0
+    PARKZA_GAMEPADS="${PARKZA_GAMEPADS:-2}" exec dotnet MapTest.dll ;;
 esac

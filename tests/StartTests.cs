@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 using System.Xml.Linq;
 using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
 using Parkza.Model;
 using Xunit;
 
@@ -31,16 +32,22 @@ namespace Parkza.Tests
         {
             StateMachine before = null;
             Texture2D white = null;
-            bool mapTest = false, released = false;
+            bool mapTest = false, released = false, lobby = false;
             var closer = new Thread(() =>
             {
                 var end = DateTime.Now.AddSeconds(30);
-                while (white == null && DateTime.Now < end)
+                while (!lobby && DateTime.Now < end)
                 {
                     try
                     {
-                        if (Global.StateMachine != before && Global.StateMachine.CurrentState is IntroState)
+                        if (white == null && Global.StateMachine != before && Global.StateMachine.CurrentState is IntroState)
+                        {
                             white = Global.White;
+                            game.Key(Keys.Space, true);
+                            Thread.Sleep(300);
+                            game.Key(Keys.Space, false);
+                        }
+                        lobby = white != null && Global.StateMachine.CurrentState is Lobby;
                     }
                     catch (Exception)
                     {
@@ -59,6 +66,7 @@ namespace Parkza.Tests
             });
             closer.Join();
             Assert.NotNull(white);
+            Assert.True(lobby, "Space at the intro opens the lobby: the map test's pads are attached");
             Assert.True(mapTest);
             Assert.True(released && white.IsDisposed);
         }

@@ -22,6 +22,7 @@ namespace Parkza
       MapTestMode = true;
       using (Game1 game = new Game1())
       {
+        VirtualGamePads.Attach(game);
         game.Run();
         Game1.SoundSystem.StopMusic();
       }
