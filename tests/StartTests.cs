@@ -1,9 +1,13 @@
 using System;
+using System.Linq;
 using System.Threading;
 using System.Xml.Linq;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
+using Parkza.Engine;
 using Parkza.Model;
+using Parkza.States;
 using Xunit;
 
 namespace Parkza.Tests
@@ -79,6 +83,33 @@ namespace Parkza.Tests
             Assert.True(game.Get(() => Global.Players.Find(p => p.PlayerIndex == Microsoft.Xna.Framework.PlayerIndex.One).InGame));
             game.Frames(30);
             Assert.True(game.Get(() => Global.Players.Find(p => p.PlayerIndex == Microsoft.Xna.Framework.PlayerIndex.One).InGame));
+        }
+
+        [Fact]
+        public void NextInLineIsTheStateBelowTheCurrentOne()
+        {
+            game.Do(() =>
+            {
+                var machine = new StateMachine();
+                var states = Enumerable.Range(0, 4).Select(i => new FadeState(1, null, machine)).ToList();
+                states.ForEach(machine.PushState);
+                Assert.Same(states[2], machine.NextInLine);
+            });
+        }
+
+        [Fact]
+        public void AMovingPixelReachesItsDestinationAndAfterASwitchComesBack()
+        {
+            var pixel = new MovingPixelObject();
+            pixel.Init(new Vector2(100, 0), Color.White, 5);
+            pixel.SetStartPosition(Vector2.Zero);
+            for (int i = 0; i < 100 && !pixel.Finished; i++)
+                pixel.Update();
+            Assert.Equal(new Vector2(100, 0), pixel.Position);
+            pixel.Switch();
+            for (int i = 0; i < 100 && !pixel.Finished; i++)
+                pixel.Update();
+            Assert.Equal(Vector2.Zero, pixel.Position);
         }
     }
 }

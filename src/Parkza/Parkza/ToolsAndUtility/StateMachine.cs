@@ -82,7 +82,7 @@ namespace Parkza
                 {
                     try
                     {
-                        next = states.ToList()[states.Count - 2];
+                        next = states.ToList()[1];
                     }
                     catch
                     {

@@ -28,7 +28,7 @@ namespace Parkza.Engine
             Finished = false;
             Destination = Start;
             Start = Position;
-            MovementVector = Utility.GetDirectionVector(Position, Destination);
+            MovementVector = Utility.GetDirectionVector(Destination, Position);
             Started = false;
         }
 
