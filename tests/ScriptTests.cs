@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Parkza.Engine;
 using Parkza.Model;
@@ -121,6 +122,20 @@ namespace Parkza.Tests
                 Global.ScriptEngine.Exec("set 1 stopy 300");
                 Assert.StartsWith("error: ", ConsoleLines().Last());
                 Assert.Equal(400, ladder.StopY);
+            });
+        }
+
+        [Fact]
+        public void ABallSpawnerGivenOnlyItsPlaceSpawnsWithItsDefaults()
+        {
+            game.Do(() =>
+            {
+                Global.ScriptEngine.Exec("newlevel(Spawn)");
+                Global.ScriptEngine.Exec("ballspawner(3,1)");
+                var level = Global.Universe.CurrentLevel;
+                level.Ballspawners.Single().Update();
+                Assert.Equal(4, level.Balls.Single().Size);
+                Assert.Equal(new Vector2(2, 0), level.Balls.Single().MovementVector);
             });
         }
 

@@ -124,6 +124,7 @@ namespace Parkza.Model
                         Finished = true;
 
                     }
+                Finished = true;
 
         }
 

@@ -40,12 +40,12 @@ namespace Scripting
                 y = 72 * y;
             }
 
-            p.TryGetNumber(2, out vx);
+            p.TryGetNumber(2, out vx, vx);
             p.TryGetNumber(3, out vy);
-            p.TryGetNumber(4, out maxActive);
-            p.TryGetNumber(5, out acc);
-            p.TryGetNumber(6, out interval);
-            p.TryGetNumber(7, out total);
+            p.TryGetNumber(4, out maxActive, maxActive);
+            p.TryGetNumber(5, out acc, acc);
+            p.TryGetNumber(6, out interval, interval);
+            p.TryGetNumber(7, out total, total);
             p.TryGetNumber(8, out maxBalls, 50);
                        
 
