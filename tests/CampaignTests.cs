@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Input;
 using Parkza.Model;
 using Parkza.States;
@@ -36,6 +38,22 @@ namespace Parkza.Tests
             Assert.True(sawScenes && sawCutscene, seen);
             Assert.Equal("Level 1", game.Get(() => Global.Universe.CurrentLevel.LevelName));
             Assert.Equal(1, game.Get(() => Global.CurrentLevelNumber));
+        }
+
+        [Fact]
+        public void AnIntroSceneShowsEveryLetterOfItsText()
+        {
+            var pixels = game.Drawn(sb =>
+            {
+                var scene = new FlickscreenState("introscenes\\intro1", "abcdefghijklmnopqrstuvwxyz1234");
+                for (int i = 0; i < 400; i++)
+                    scene.Update();
+                scene.Render(sb);
+            });
+            // letters are 40 wide, 22 to a line, from (200, 610) of the 1280x720 screen drawn into (120, 62, 1040, 585)
+            Func<int, int, Color> cell = (line, column) => pixels[(int)(62 + (630 + 40 * line) * 0.8125f) * 1280 + (int)(120 + (220 + 40 * column) * 0.8125f)];
+            Assert.Equal(cell(0, 0), cell(1, 7));
+            Assert.NotEqual(cell(0, 0), cell(1, 8));
         }
 
         [Fact]
@@ -163,6 +181,25 @@ namespace Parkza.Tests
             game.Press(Keys.Space);
             Assert.True(game.UntilState<CutsceneState>(), game.State);
             Assert.Equal(4, game.Get(() => Global.CurrentLevelNumber));
+        }
+
+        [Fact]
+        public void ASaveEndsWhenTheStorageSelectorIsCancelled()
+        {
+            var saver = new SaveAndLoad { Finished = false };
+            typeof(SaveAndLoad).GetMethod("SaveToDevice", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(saver, new object[] { new CompletedAsyncResult(null, null) });
+            Assert.True(saver.Finished);
+        }
+
+        [Fact]
+        public void TheSelectedMenuItemsFrameIsAnOutlineOfItsThickness()
+        {
+            var pixels = game.Drawn(sb => sb.DrawRect(new Rectangle(100, 100, 50, 40), 2, true));
+            Assert.Equal(Color.White, pixels[100 * 1280 + 100]);
+            Assert.Equal(Color.White, pixels[139 * 1280 + 149]);
+            Assert.Equal(Color.White, pixels[120 * 1280 + 101]);
+            Assert.Equal(Color.Transparent, pixels[120 * 1280 + 102]);
         }
     }
 }

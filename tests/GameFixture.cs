@@ -140,6 +140,28 @@ namespace Parkza.Tests
             return true;
         }
 
+        /// <summary>The pixels that the drawing leaves on a cleared 1280x720 target, row by row.</summary>
+        internal Color[] Drawn(Action<SpriteBatch> draw)
+        {
+            return Get(() =>
+            {
+                var device = Game.GraphicsDevice;
+                using (var target = new RenderTarget2D(device, 1280, 720))
+                using (var sb = new SpriteBatch(device))
+                {
+                    device.SetRenderTarget(target);
+                    device.Clear(Color.Transparent);
+                    sb.Begin();
+                    draw(sb);
+                    sb.End();
+                    device.SetRenderTarget(null);
+                    var pixels = new Color[1280 * 720];
+                    target.GetData(pixels);
+                    return pixels;
+                }
+            });
+        }
+
         /// <summary>The current state's name, for failure messages.</summary>
         public string State
         {

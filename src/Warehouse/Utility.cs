@@ -631,7 +631,12 @@ public static void Draw(this SpriteBatch sb, Texture2D t, int x, int y)
         public static void DrawRect(this SpriteBatch sb, Rectangle rect, int thickness, bool transparent = false)
         {
 
-            sb.Draw(Global.WhiteRect, rect, Color.White);
+            sb.Draw(Global.WhiteRect, new Rectangle(rect.X, rect.Y, rect.Width, thickness), Color.White);
+            sb.Draw(Global.WhiteRect, new Rectangle(rect.X, rect.Bottom - thickness, rect.Width, thickness), Color.White);
+            sb.Draw(Global.WhiteRect, new Rectangle(rect.X, rect.Y, thickness, rect.Height), Color.White);
+            sb.Draw(Global.WhiteRect, new Rectangle(rect.Right - thickness, rect.Y, thickness, rect.Height), Color.White);
+            if (!transparent)
+                sb.Draw(Global.WhiteRect, Inner(rect, thickness), Color.White);
 
 
         }

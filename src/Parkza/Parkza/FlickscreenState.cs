@@ -58,6 +58,7 @@ namespace Parkza.States
       while (charOnLine + currentLine * charsInLine < text.Length)
       {
         currentCharacterString += text[charOnLine + currentLine * charsInLine];
+        charOnLine++;
         if (charOnLine >= charsInLine)
         {
           lines.Add(currentCharacterString);
@@ -65,7 +66,6 @@ namespace Parkza.States
           currentLine++;
           currentCharacterString = string.Empty;
         }
-        charOnLine++;
       }
       if (currentCharacterString != null && currentCharacterString.Trim().Length != 0)
       {
@@ -128,7 +128,7 @@ namespace Parkza.States
 
       int currentLetterNumber = 0;
       int currentLine = 0;
-      for (int i = 0; i < this.currentLetter; i++)
+      for (int i = 0; i <= this.currentLetter; i++)
       {
         renderSystem.Draw(fakeLanguageFont.Get(lines[currentLine][currentLetterNumber].ToString()), Utility.ToRectangle(
           new Point(200 + FONT_WIDTH * currentLetterNumber,
