@@ -574,7 +574,7 @@ namespace Parkza
 		{
 			for (int i = 0; i < 60; i++)
 			{
-				particles.Add(new Parkza.Model.AdvancedParticle("explosion", position) { Scale = ballSize / 32f / (ballSize / 4f) });
+				particles.Add(new Parkza.Model.AdvancedParticle("explosion", position) { Scale = ballSize / Ball.NormalSize / (ballSize / 4f) });
 			}
 		}
 
@@ -631,7 +631,7 @@ namespace Parkza
 		}
 		public int TimeLeft()
 		{
-			return (65 - (int)(currentLevel.LevelTime.TimeSinceStart / 1000f));
+			return (Level.MaxTime - (int)(currentLevel.LevelTime.TimeSinceStart / 1000f));
 		}
 		private int _level;
 		private string _script;

@@ -22,7 +22,7 @@ namespace Parkza
 
         public override void Render(SpriteBatch sb, Level level)
         {
-            int v = (65 - (int)(level.LevelTime.TimeSinceStart / 1000f));
+            int v = (Level.MaxTime - (int)(level.LevelTime.TimeSinceStart / 1000f));
             if (v < 0)
                 v = 0;
 
