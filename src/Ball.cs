@@ -312,21 +312,20 @@ namespace Parkza
 						}
 						if (y)
 						{
-							var extraX = 0;
 							if (Parkza.Model.Global.BrickBounceStyleSameAsFloorStyle)
 							{
 								if (ball_top > top)
 								{
-									MovementVector = new Vector2(MovementVector.X + extraX, 2);
+									MovementVector = new Vector2(MovementVector.X, 2);
 								}
 								else
 								{
-									MovementVector = new Vector2(MovementVector.X + extraX, -bounceFactor());
+									MovementVector = new Vector2(MovementVector.X, -bounceFactor());
 								}
 							}
 							else
 							{
-								MovementVector = new Vector2(MovementVector.X + extraX, MovementVector.Y * -1);
+								MovementVector = new Vector2(MovementVector.X, MovementVector.Y * -1);
 							}
 							collided = true;
 						}

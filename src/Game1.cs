@@ -87,7 +87,6 @@ namespace Parkza
 
 
       this.counterParam = mainEffect.Parameters["scale"];
-      PresentationParameters pp = GraphicsDevice.PresentationParameters;
 
       world.CurrentState = WorldState.Normal;
       SoundSystem = new SoundSystem(Content);

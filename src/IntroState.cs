@@ -50,7 +50,6 @@ namespace Parkza
     {
       particles.ForEach(x => x.Update());
       List<IParticle> particlesToAdd = new List<IParticle>();
-      List<IParticle> particlesToRemove = new List<IParticle>();
       foreach (var item in particles)
       {
         if (item.WantsToBeRemoved && item is IntroBall)
@@ -64,7 +63,6 @@ namespace Parkza
       }
       particles.AddRange(particlesToAdd);
       particles.RemoveAllXbox(x => x.WantsToBeRemoved);
-      particles.AddRange(particlesToRemove);
       fadeTicker++;
       if (fadeTicker >= 60)
       {

@@ -555,15 +555,13 @@ namespace Parkza
 			if (Utility.Distance(x.Center, player.Center) > x.Radius + 80)
 				return false;
 
-			var result = Utility.Distance(x.Center, Utility.Offset(player.Position, 23f, 10)) < x.Radius ||
+			return Utility.Distance(x.Center, Utility.Offset(player.Position, 23f, 10)) < x.Radius ||
 				Utility.Distance(x.Center, Utility.Offset(player.Position, 68f, 10)) < x.Radius ||
 				Utility.Distance(x.Center, Utility.Offset(player.Position, 68f, 90)) < x.Radius ||
 				Utility.Distance(x.Center, Utility.Offset(player.Position, 23f, 90)) < x.Radius ||
 				Utility.Distance(x.Center, Utility.Offset(player.Position, 20f, 48)) < x.Radius ||
 				Utility.Distance(x.Center, Utility.Offset(player.Position, 70f, 48)) < x.Radius ||
 				Utility.Distance(x.Center, Utility.Offset(player.Position, 48f, 2)) < x.Radius;
-
-			return result;
 		}
 
 		public void GameOver(params Player[] players)

@@ -81,8 +81,6 @@ namespace Parkza
        
         public Player()
         {
-            ContentRepository repo = new ContentRepository();
-            ContentSystem content = repo.GetContentManager();
             sprite = new Sprite("player");
             shieldSprite = new Sprite("shield");
 
@@ -131,7 +129,7 @@ namespace Parkza
             if (!AliveAndInGame)
                 return;
 
-            Color drawColor = (Invulnerable && !flickeringMetronome.TickedLastTick == true ? Color.Black : GetColor());
+            Color drawColor = (Invulnerable && !flickeringMetronome.TickedLastTick ? Color.Black : GetColor());
 
             sb.DrawPlayerSprite(
                 sprite.GetTexture(), 
@@ -248,7 +246,7 @@ namespace Parkza
 
                 if (_movementVector.X > 0 && !_movingRight)
                 {
-                    Vector2 fricNewPos = Position + (this._movementVector * (_movingLeft ? 1 : 1));
+                    Vector2 fricNewPos = Position + this._movementVector;
                     if (!(Position.X + Width > 1280) && PlayState.moveOk(this.Position, fricNewPos, Width, Height))
                     {
                         Position = fricNewPos;
@@ -259,7 +257,7 @@ namespace Parkza
                 }
                 else if (_movementVector.X < 0 && !_movingLeft)
                 {
-                    Vector2 fricNewPos = Position + (this._movementVector * (_movingRight ? 1 : 1));
+                    Vector2 fricNewPos = Position + this._movementVector;
                     if (!(Position.X < 0) && PlayState.moveOk(this.Position, fricNewPos, Width, Height))
                     {
                         Position = fricNewPos;

@@ -198,7 +198,7 @@ namespace Parkza
                 var c = 0;
                 var message = "Last player standing: " + winnerName;
                 var diff =  (580 - stringRenderer.MeasureStringWidth(message, 16)) / 2;
-                stringRenderer.Render(sb, "Last player standing: " + winnerName, new Point(370+diff, 220), 16, 24, Color.SandyBrown);
+                stringRenderer.Render(sb, message, new Point(370+diff, 220), 16, 24, Color.SandyBrown);
                 foreach (var player in Global.Players.Where(p=>p.CurrentlyPlaying).OrderByDescending(p=> p.CurrentDeathMatchScore))
                 {
                     RenderPokal(sb, c, new Vector2(405, y - 5));

@@ -170,7 +170,7 @@ namespace Parkza
 
         public static Point GetPoint(this MouseState m)
         {
-            return new Point((int)m.X, (int)m.Y);
+            return new Point(m.X, m.Y);
         }
 
         public static Vector2 GetVector(this MouseState m)

@@ -60,8 +60,6 @@ namespace Parkza.Engine
             Texture2D og = content.GetTexture(brickWidth);
             Color[] values = new Color[og.Width * og.Height];
             og.GetData(values);
-            Color red = Color.Red;
-            Color green = new Color(0, 255,0,255);
             for (int w = 0; w < og.Width; w++)
             {
                 for (int h = 0; h < og.Height; h++)
@@ -74,11 +72,11 @@ namespace Parkza.Engine
                     {
                         values[(h * og.Width) + w] = top;
                     }
-                    else if (values[(h * og.Width) + w] == red)
+                    else if (values[(h * og.Width) + w] == Color.Red)
                     {
                         values[(h * og.Width) + w] = left;
                     }
-                    else if (values[(h * og.Width) + w] == green)
+                    else if (values[(h * og.Width) + w] == Color.Lime)
                     {
                         values[(h * og.Width) + w] = right;
                     }

@@ -158,45 +158,44 @@ namespace Parkza
         }
         internal void SpawnPowerup(int size, Vector2 position, string type = null)
         {
-            Level level = this;
             if (size > Ball.ExtremeSize)
                 return;
             int v = Utility.GetRandom(1, size > Ball.ThirdLargestSize ? 10: 9);
             if (type != null)
                 v = -1000;
-            if (v == (int)8 || Equal(type, PowerUp.CLAYMORE))
+            if (v == 8 || Equal(type, PowerUp.CLAYMORE))
             {
-                level.AddPowerUp(new PowerUp(level) { texture = content.GetPowerupTexture(PowerUpType.Claymore), Type = PowerUpType.Claymore, Position = position });
+                AddPowerUp(new PowerUp(this) { texture = content.GetPowerupTexture(PowerUpType.Claymore), Type = PowerUpType.Claymore, Position = position });
             }
-            else if (v == (int)9 || Equal(type, PowerUp.LAZER))
+            else if (v == 9 || Equal(type, PowerUp.LAZER))
             {
-                level.AddPowerUp(new PowerUp(level) { texture = content.GetPowerupTexture(PowerUpType.Lazer), Type = PowerUpType.Lazer, Position = position });
+                AddPowerUp(new PowerUp(this) { texture = content.GetPowerupTexture(PowerUpType.Lazer), Type = PowerUpType.Lazer, Position = position });
             }
 
-            else if (v == (int)5 || Equal(type, PowerUp.SHIELD))
+            else if (v == 5 || Equal(type, PowerUp.SHIELD))
             {
-                level.AddPowerUp(new PowerUp(level) { texture = content.GetPowerupTexture(PowerUpType.Shield), Type = PowerUpType.Shield, Position = position });
+                AddPowerUp(new PowerUp(this) { texture = content.GetPowerupTexture(PowerUpType.Shield), Type = PowerUpType.Shield, Position = position });
             }
-            else if (v == (int)2 || Equal(type, PowerUp.SLEEP))
+            else if (v == 2 || Equal(type, PowerUp.SLEEP))
             {
-                level.AddPowerUp(new PowerUp(level) { texture = content.GetPowerupTexture(PowerUpType.Sleep), Type = PowerUpType.Sleep, Position = position });
+                AddPowerUp(new PowerUp(this) { texture = content.GetPowerupTexture(PowerUpType.Sleep), Type = PowerUpType.Sleep, Position = position });
             }
             else if (v == 3 || Equal(type, PowerUp.STICKY))
             {
-                level.AddPowerUp(new PowerUp(level) { texture = content.GetPowerupTexture(PowerUpType.Sticky), Type = PowerUpType.Sticky, Position = position });
+                AddPowerUp(new PowerUp(this) { texture = content.GetPowerupTexture(PowerUpType.Sticky), Type = PowerUpType.Sticky, Position = position });
             }
             else if (v == 4 || Equal(type, PowerUp.CANNON))
             {
-                level.AddPowerUp(new PowerUp(level) { texture = content.GetPowerupTexture(PowerUpType.Cannon), Type = PowerUpType.Cannon, Position = position });
+                AddPowerUp(new PowerUp(this) { texture = content.GetPowerupTexture(PowerUpType.Cannon), Type = PowerUpType.Cannon, Position = position });
             }
 
             else if (v == 6 || Equal(type, PowerUp.EXPLOSION))
             {
-                level.AddPowerUp(new PowerUp(level) { texture = content.GetPowerupTexture(PowerUpType.Explosion), Type = PowerUpType.Explosion, Position = position });
+                AddPowerUp(new PowerUp(this) { texture = content.GetPowerupTexture(PowerUpType.Explosion), Type = PowerUpType.Explosion, Position = position });
             }
             else if (v == 7 || Equal(type, PowerUp.DOUBLE))
             {
-                level.AddPowerUp(new PowerUp(level) { texture = content.GetPowerupTexture(PowerUpType.Double), Type = PowerUpType.Double, Position = position });
+                AddPowerUp(new PowerUp(this) { texture = content.GetPowerupTexture(PowerUpType.Double), Type = PowerUpType.Double, Position = position });
             }
         }
 
@@ -229,7 +228,7 @@ namespace Parkza
 
             Vector2 vector2_2 = Utility.Offset(x.Position, x.Width - widthFromSize, 0);
             float num1 = -4.0f;
-            Vector2 vector2_3 = new Vector2(Math.Abs(x.MovementVector.X) * 1f, num1);
+            Vector2 vector2_3 = new Vector2(Math.Abs(x.MovementVector.X), num1);
             Vector2 vector2_4 = new Vector2(Math.Abs(x.MovementVector.X) * -1f, num1);
             list.Add(new Ball(vector2_2, vector2_3, this, x.texture, (int)num){Size = (int)num, Speed = x.Speed, Color = x.Color} );
             list.Add(new Ball(vector2_1, vector2_4, this, x.texture, (int)num){Speed = x.Speed, Color = x.Color} );

@@ -71,7 +71,7 @@ namespace Parkza.Model
                 _texture = GetExplosionParticle();
                 
                 turningPointVelocity = 999f;
-                direction = new Vector2((Utility.GetRandom(1, 30) - 15) / 1f, (Utility.GetRandom(1, 30) - 26) / 1f);
+                direction = new Vector2(Utility.GetRandom(1, 30) - 15, Utility.GetRandom(1, 30) - 26);
                 Scale = Utility.GetRandom(10, 50) / 100f;
                 velocity = 0f + (Utility.GetRandom(1, 10) / 20f);
                 acceleration = 0.0f;
@@ -138,8 +138,6 @@ namespace Parkza.Model
             if (sinusCounter > 360)
                 sinusCounter = 0;
 
-            float realSinusCounter = sinusCounter / 1f;
-            
             if (sprite!= null)
                 sprite.Update();
             
@@ -169,7 +167,7 @@ namespace Parkza.Model
 
             if (SinusMovement)
             {
-                float sinus = 1.22f * (float)Math.Sin(2f * MathHelper.ToRadians(realSinusCounter));
+                float sinus = 1.22f * (float)Math.Sin(2f * MathHelper.ToRadians(sinusCounter));
                 sinusDirection = new Vector2(sinus, direction.Y);
             }
 
@@ -181,7 +179,7 @@ namespace Parkza.Model
             {
                 direction += dragning;
             }
-            Position = Position + (sinusDirection * (velocity * 1f));
+            Position = Position + (sinusDirection * velocity);
             
             lifeTimeInUpdates--;
             if (lifeTimeInUpdates < 0)

@@ -85,8 +85,7 @@ namespace Scripting
 
         private static List<object> GetDialogParameters(Command command)
         {
-            var par = command.Parameters.Select(p => (object)p).ToList();
-            return par;
+            return command.Parameters.Select(p => (object)p).ToList();
         }
 
         public void Output(string message)

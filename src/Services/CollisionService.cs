@@ -18,12 +18,7 @@ namespace Parkza.Services
                 var startX = ball.Position.X;
                 var endX = ball.Position.X + ball.Width;
 
-                Func<Shot, bool> f = delegate(Shot shot) 
-                {
-                    return Collide(ball, startX, endX, shot);
-                };
-                Shot firstOrDefaultShot = currentLevel.Shots.FirstOrDefault(
-                    f);
+                Shot firstOrDefaultShot = currentLevel.Shots.FirstOrDefault(shot => Collide(ball, startX, endX, shot));
 
                 if (firstOrDefaultShot != null)
                 {

@@ -11,8 +11,7 @@ namespace Parkza.View
 
         public override void Render(SpriteBatch sb, Level level)
         {
-            int v = (Global.Score);
-            string score = Utility.FillOutWithLeadingZeroes(v, 7);
+            string score = Utility.FillOutWithLeadingZeroes(Global.Score, 7);
             renderer.Render(sb, score, new Point(528, 10), 32, 32);
         }
     }
