@@ -11,7 +11,7 @@ namespace Scripting
         public override object Run(List<object> p)
         {
             float x, y;
-            int valueMax = 300;
+            int framesBetweenSpawn = 300;
             p.TryGetNumber(0, out x, 0);
             p.TryGetNumber(1, out y, 0);
             if (x < 17 && y < 11)
@@ -20,15 +20,15 @@ namespace Scripting
                 y *= 72;
             }
 
-            p.TryGetNumber(2, out valueMax, 300);
-            string functionBlob = null;
+            p.TryGetNumber(2, out framesBetweenSpawn, 300);
+            string type = null;
             if(p.Count > 3)
             {
-                functionBlob = p[3] as string;
+                type = p[3] as string;
             }
-            Parkza.PowerupSpawner ball = new Parkza.PowerupSpawner(new Vector2(x, y), valueMax, functionBlob);
+            Parkza.PowerupSpawner spawner = new Parkza.PowerupSpawner(new Vector2(x, y), framesBetweenSpawn, type);
             
-            Universe.CurrentLevel.AddPowerupSpawner(ball);
+            Universe.CurrentLevel.AddPowerupSpawner(spawner);
             return null;
         }
     }

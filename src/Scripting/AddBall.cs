@@ -22,7 +22,7 @@ namespace Scripting
         {
             float x; float y;
             int size;
-            float startAngle = 0;
+            float vy = 0;
             p.TryGetNumber(0,out x,0);
             p.TryGetNumber(1, out y, 0);
             if (x < 17 && y < 11)
@@ -31,8 +31,8 @@ namespace Scripting
                 y *= 72;
             }
            
-            float angle;
-            bool angleSet = p.TryGetNumber(2, out angle, 0) && p.TryGetNumber(3, out startAngle, 0);
+            float vx;
+            bool movementSet = p.TryGetNumber(2, out vx, 0) && p.TryGetNumber(3, out vy, 0);
             bool sizeSet = p.TryGetNumber(4, out size, 0);
             float speed;
             bool speedSet = p.TryGetNumber(5, out speed, 0);
@@ -44,9 +44,9 @@ namespace Scripting
             }
             Ball ball = new Ball(new Vector2(x, y), this.Universe.CurrentLevel);
             ball.texture = Global.Content.GetTexture("ball");
-            if (angleSet)
+            if (movementSet)
             {
-                ball.MovementVector = new Vector2(angle, startAngle);
+                ball.MovementVector = new Vector2(vx, vy);
             }
             if (speedSet)
             {

@@ -21,17 +21,17 @@ namespace Parkza.Engine.Scripting.Functions
        
         public object Run(List<object> p)
         {
-            int w = 128;
-            int x, y, z;
+            int width = 128;
+            int hue, sat, value;
             if (p.Count > 1)
             {               
-                p.TryGetNumber(0, out w);
-                p.TryGetNumber(1, out x);
-                p.TryGetNumber(2, out y);
-                p.TryGetNumber(3, out z);
+                p.TryGetNumber(0, out width);
+                p.TryGetNumber(1, out hue);
+                p.TryGetNumber(2, out sat);
+                p.TryGetNumber(3, out value);
 
                                                 
-                Universe.CurrentLevel.BrickTexture = new Parkza.Engine.BrickTextureData(w, x, y, z);
+                Universe.CurrentLevel.BrickTexture = new Parkza.Engine.BrickTextureData(width, hue, sat, value);
 
               return null;
             }
@@ -40,14 +40,14 @@ namespace Parkza.Engine.Scripting.Functions
 
             var index = brick.IndexOf('-');
 
-            var xval = brick.Substring(1, index - 1);
-            var yval = brick.Substring(index + 1, (brick.Length - index) - 1);
+            var widthText = brick.Substring(1, index - 1);
+            var hueText = brick.Substring(index + 1, (brick.Length - index) - 1);
 
-            w = int.Parse(xval);
-            x = int.Parse(yval);
-            y = 94;
-            z = 100;
-            Universe.CurrentLevel.BrickTexture = new Parkza.Engine.BrickTextureData(w, x, y, z);
+            width = int.Parse(widthText);
+            hue = int.Parse(hueText);
+            sat = 94;
+            value = 100;
+            Universe.CurrentLevel.BrickTexture = new Parkza.Engine.BrickTextureData(width, hue, sat, value);
 
             return null;
         }
