@@ -302,15 +302,15 @@ namespace Parkza
 						var shouldFlipX = false;
 				
 						// if we are "inside" the bounds of the brick
-						var y = (ball_top <= bottom && ball_top >= top) || (ball_bottom >= top && ball_bottom <= bottom);
+						var shouldFlipY = (ball_top <= bottom && ball_top >= top) || (ball_bottom >= top && ball_bottom <= bottom);
 						shouldFlipX = ((ball_right >= left && ball_right <= right) && ball_left <= left) || ((ball_left <= right && ball_left >= left) && ball_right >= right);
 				
-						if (!(shouldFlipX || y))
+						if (!(shouldFlipX || shouldFlipY))
 						{
 							shouldFlipX = true;
-							y = true;
+							shouldFlipY = true;
 						}
-						if (y)
+						if (shouldFlipY)
 						{
 							if (Parkza.Model.Global.BrickBounceStyleSameAsFloorStyle)
 							{

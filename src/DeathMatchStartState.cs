@@ -200,26 +200,26 @@ namespace Parkza
             Utility.Draw(sb, background, Point.Zero);
             stringRenderer.Render(sb, deathMatchLevels[currentLevel].Name, new Point(590, 178), letterWidth: 24, letterHeight: 24);
             numberRenderer.Render(sb, startLife.ToString(), new Point(585, 250), letterWidth: 30, letterHeight: 30);
-            int xPos = rowSelected == 0 ? 160 : 235;
+            int thumbstickY = rowSelected == 0 ? 160 : 235;
             int thumbstickRight = rowSelected == 0 ? 915 : 640;
-            Utility.Draw(sb, thumbstickL, new Point(500, xPos));
-            Utility.Draw(sb, thumbstickR, new Point(thumbstickRight, xPos));
+            Utility.Draw(sb, thumbstickL, new Point(500, thumbstickY));
+            Utility.Draw(sb, thumbstickR, new Point(thumbstickRight, thumbstickY));
 
             if (rowSelected == 0)
                 sb.Draw(Global.White, new Rectangle(567, 170, 338, 50), Color.White * 0.5f);
             else
                 sb.Draw(Global.White, new Rectangle(567, 240, 63, 50), Color.White * 0.5f);
 
-            int textYPos = 350;
+            int textXPos = 350;
             int yPos = 360;
             for (int i = 0; i < 4; i++)
             {
                 Player p = Global.Players.Count > i ? Global.Players[i] : null;
                 if (p != null && p.InGame)
                 {
-                    stringRenderer.Render(sb, p.Name, new Point(textYPos, yPos), letterWidth: 16, letterHeight: 16, color:p.GetColor());
+                    stringRenderer.Render(sb, p.Name, new Point(textXPos, yPos), letterWidth: 16, letterHeight: 16, color:p.GetColor());
 
-                    Utility.Draw(sb, toleaveTexture, textYPos + 264, yPos, Color.White);
+                    Utility.Draw(sb, toleaveTexture, textXPos + 264, yPos, Color.White);
                     numberRenderer.Render(sb, p.DeathMatchScore.ToString(), new Point(840, yPos), letterWidth: 24, letterHeight: 24);
 
                     if (p.DeathMatchScore != 0)
@@ -231,11 +231,11 @@ namespace Parkza
                 {
                     if (TrialModeLimitReached())
                     {
-                        Utility.Draw(sb, trialModeFull, textYPos, yPos, Color.White);
+                        Utility.Draw(sb, trialModeFull, textXPos, yPos, Color.White);
                     }
                     else
                     {
-                        Utility.Draw(sb, tojoinTexture, textYPos, yPos, Color.White);
+                        Utility.Draw(sb, tojoinTexture, textXPos, yPos, Color.White);
                     }
                 }
                 yPos += 50;

@@ -20,7 +20,7 @@ namespace Parkza.Model
 		public static float CapMovementVector = 15;
 		public static bool CapAtBounceFactor = true;
 
-		private static Game windos;
+		private static Game game;
 
 		public static int SkipWorld = 1;
 
@@ -48,7 +48,7 @@ namespace Parkza.Model
 		
 		internal static void Init(GameWindow window, Game game)
 		{
-			Global.windos = game;
+			Global.game = game;
 			Players = new List<Player>();
 			StateMachine = new StateMachine();
 			StateChangeHandler = new StateChangeHandler(StateMachine);
@@ -175,6 +175,6 @@ namespace Parkza.Model
 			return p.InGame;
 		}
 		
-		public static bool GameIsActive { get { return windos.IsActive; }}
+		public static bool GameIsActive { get { return game.IsActive; }}
 	}
 }

@@ -138,7 +138,7 @@ namespace Parkza
             meny.Items.Add(new TextureMenyItem()
             {
                 Texture = Global.Content.GetTexture("meny\\newgame"),
-                OnSelectedBy = new Action<PlayerIndex>(player => PlayState(player))
+                OnSelectedBy = new Action<PlayerIndex>(player => NewGame(player))
             });
 
             meny.Items.Add(new TextureMenyItem()
@@ -204,7 +204,7 @@ namespace Parkza
        
         bool showTrialEnded;
 
-        void PlayState(PlayerIndex starter)
+        void NewGame(PlayerIndex starter)
         {
             Global.StateChangeHandler.StartSinglePlayerCampaign(0, starter);
         }

@@ -77,7 +77,7 @@ namespace Parkza
 		InputManager inputManager;
 		List<Parkza.View.HUD> huds = new List<Parkza.View.HUD>();
 
-		private Texture2D _dropPauseTextured;
+		private Texture2D _dropPauseTexture;
 		private Texture2D _leaveGame;
 
 		public PlayState(int level, bool deathmatchstate = false, string script = null)
@@ -134,7 +134,7 @@ namespace Parkza
 			pausedTexture = content.GetTexture("buttons\\paused");
 			onTexture = content.GetTexture("buttons\\on");
 			offTexture = content.GetTexture("buttons\\off");
-			_dropPauseTextured = content.GetTexture("buttons\\drop_disconnected");
+			_dropPauseTexture = content.GetTexture("buttons\\drop_disconnected");
 			_leaveGame = content.GetTexture("buttons\\reallyquit");
 
 			if (Model.Global.Players.Any(p => p.AliveAndInGame && p.Disconnected))
@@ -613,7 +613,7 @@ namespace Parkza
 
 			if (_dropPause)
 			{
-				Utility.Draw(spriteBatch, _dropPauseTextured, new Point(305, 300));
+				Utility.Draw(spriteBatch, _dropPauseTexture, new Point(305, 300));
 			}
 			else
 			if (Paused)
@@ -642,11 +642,11 @@ namespace Parkza
 			Model.Global.Players.ForEach(p => p.Reset(this));
 		}
 
-		internal void Freeze(int p, Action p_2)
+		internal void Freeze(int time, Action callback)
 		{
 			Frozen = true;
-			frozenStart.Start(p);
-			frozenCallback = p_2;
+			frozenStart.Start(time);
+			frozenCallback = callback;
 		}
 
 		public bool Frozen { get; set; }

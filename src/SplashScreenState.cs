@@ -72,10 +72,10 @@ namespace Parkza
             }
             if (ID == SplashStateEnum.MULTIPLAYER_WON)
             {
-                var s = Global.Players.FirstOrDefault(p => p.AliveAndInGame);
-                if (s != null)
+                var winner = Global.Players.FirstOrDefault(p => p.AliveAndInGame);
+                if (winner != null)
                 {
-                    this.winnerName = s.Name;
+                    this.winnerName = winner.Name;
                     _pokalGuld = Global.Content.GetTexture("buttons\\pokalguld");
                     _pokalSilver = Global.Content.GetTexture("buttons\\pokalsilver");
                     _pokalBrons = Global.Content.GetTexture("buttons\\pokalbrons");
@@ -195,19 +195,19 @@ namespace Parkza
             {
                 Utility.Draw(sb, background, Point.Zero);
                 var y = 300;
-                var c = 0;
+                var place = 0;
                 var message = "Last player standing: " + winnerName;
                 var diff =  (580 - stringRenderer.MeasureStringWidth(message, 16)) / 2;
                 stringRenderer.Render(sb, message, new Point(370+diff, 220), 16, 24, Color.SandyBrown);
                 foreach (var player in Global.Players.Where(p=>p.CurrentlyPlaying).OrderByDescending(p=> p.CurrentDeathMatchScore))
                 {
-                    RenderPokal(sb, c, new Vector2(405, y - 5));
+                    RenderPokal(sb, place, new Vector2(405, y - 5));
                     
                     stringRenderer.Render(sb, player.Name, new Point(450, y), 16, 16, player.GetColor());
                     numberRenderer.Render(sb, player.DeathMatchScore + "(" + AddPlus(player.CurrentDeathMatchScore.ToString()) + ")" , new Point(707, y), 16, 24);
 
                     RenderPokal(sb, GetPlayerOverAllPoints(player), new Vector2(870, y-5));
-                    c++;
+                    place++;
                     y += 50;
                 }
             }

@@ -22,14 +22,14 @@ namespace Parkza
 
         public override void Render(SpriteBatch sb, Level level)
         {
-            int v = (Level.MaxTime - (int)(level.LevelTime.TimeSinceStart / 1000f));
-            if (v < 0)
-                v = 0;
+            int secondsLeft = (Level.MaxTime - (int)(level.LevelTime.TimeSinceStart / 1000f));
+            if (secondsLeft < 0)
+                secondsLeft = 0;
 
-            string score = Utility.FillOutWithLeadingZeroes(v, 2);
+            string time = Utility.FillOutWithLeadingZeroes(secondsLeft, 2);
             renderSystem.SpriteBatch = sb;
             renderSystem.Draw(timeTexture, iconPosition, Color.White);
-            renderer.Render(sb, score, new Point(1200, 10), 32, 32);
+            renderer.Render(sb, time, new Point(1200, 10), 32, 32);
         }
     }
 }

@@ -472,14 +472,12 @@ public static void Draw(this SpriteBatch sb, Texture2D t, int x, int y)
         {
             Point v = new Point(a.X - b.X, a.Y - b.Y);
 
-            float duneval = Math.Max(Math.Abs(v.X), Math.Abs(v.Y));
+            float largest = Math.Max(Math.Abs(v.X), Math.Abs(v.Y));
 
-            if (duneval == 0)
+            if (largest == 0)
                 return new Vector2(0, 0);
 
-            Vector2 dune = new Vector2(v.X / duneval, v.Y / duneval);
-
-            return dune;
+            return new Vector2(v.X / largest, v.Y / largest);
         }
 
         public static T CastToAnonymous<T>(this object x, T typeHolder)
@@ -491,14 +489,12 @@ public static void Draw(this SpriteBatch sb, Texture2D t, int x, int y)
         {
             Vector2 v = new Vector2(a.X - b.X, a.Y - b.Y);
 
-            float duneval = Math.Max(Math.Abs(v.X), Math.Abs(v.Y));
+            float largest = Math.Max(Math.Abs(v.X), Math.Abs(v.Y));
 
-            if (duneval == 0)
+            if (largest == 0)
                 return new Vector2(0, 0);
 
-            Vector2 dune = new Vector2(v.X / duneval, v.Y / duneval);
-
-            return dune;
+            return new Vector2(v.X / largest, v.Y / largest);
         }
         internal static Direction GetDirectionFROMVector(Vector2 v)
         {
@@ -821,18 +817,18 @@ public static void Draw(this SpriteBatch sb, Texture2D t, int x, int y)
             return (Direction)GetRandom(0, 7);
         }
 
-        internal static string FillOutWithLeadingZeroes(this int str, int length)
+        internal static string FillOutWithLeadingZeroes(this int number, int length)
         {
-            string ret = str.ToString();
+            string ret = number.ToString();
             int diff = length - ret.Length;
             if(diff > 0)
                 return new string('0', diff) + ret;
             return ret;
         }
 
-        internal static Vector2 RandomVector(int p, int p_2, int p_3, int p_4)
+        internal static Vector2 RandomVector(int minX, int maxX, int minY, int maxY)
         {
-            return new Vector2(GetRandom(p, p_2), GetRandom(p_3, p_4));
+            return new Vector2(GetRandom(minX, maxX), GetRandom(minY, maxY));
         }
 
         internal static bool GetRandomTrue(int p)

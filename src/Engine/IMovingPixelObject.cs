@@ -13,7 +13,7 @@ namespace Parkza.Engine
     internal interface IMovingPixelObject
     {
         Boolean Finished { get; set; }
-        void Init(Vector2 destination, Color p,float speed);
+        void Init(Vector2 destination, Color color,float speed);
         void Render(SpriteBatch sb);
         void SetStartPosition(Vector2 vector2);
         void Switch();

@@ -54,9 +54,9 @@ namespace Parkza.Engine
             MovementVector = Utility.GetDirectionVector(Destination, Position);
         }
 
-        public void Init(Vector2 destination, Color p, float speed)
+        public void Init(Vector2 destination, Color color, float speed)
         {
-            Color = p;
+            Color = color;
             Destination = destination;
             this.Speed = speed;
         }

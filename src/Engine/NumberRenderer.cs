@@ -60,11 +60,11 @@ namespace Parkza.Engine
             }
         }
 
-        public void Render(SpriteBatch sb, Char str, Point position, int letterWidth, int letterHeight, Color color, int startX)
+        public void Render(SpriteBatch sb, Char character, Point position, int letterWidth, int letterHeight, Color color, int startX)
         {
 
             renderSystem.SpriteBatch = sb;
-            renderSystem.Draw(textures[str], new Rectangle(startX, position.Y, letterWidth, letterHeight), color);
+            renderSystem.Draw(textures[character], new Rectangle(startX, position.Y, letterWidth, letterHeight), color);
 
 
         }

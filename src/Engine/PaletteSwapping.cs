@@ -56,35 +56,35 @@ namespace Parkza.Engine
 
             Color left = Create(key, 0, -10, 25);
             Color right = Create(key, 0, 0, -40);
-            string brickWidth = "bricks\\hmall"+ (key.destructable ? "D" : "") + key.width.ToString();
-            Texture2D og = content.GetTexture(brickWidth);
-            Color[] values = new Color[og.Width * og.Height];
-            og.GetData(values);
-            for (int w = 0; w < og.Width; w++)
+            string assetName = "bricks\\hmall"+ (key.destructable ? "D" : "") + key.width.ToString();
+            Texture2D original = content.GetTexture(assetName);
+            Color[] values = new Color[original.Width * original.Height];
+            original.GetData(values);
+            for (int w = 0; w < original.Width; w++)
             {
-                for (int h = 0; h < og.Height; h++)
+                for (int h = 0; h < original.Height; h++)
                 {
-                    if (values[(h * og.Width) + w] == Color.Green)
+                    if (values[(h * original.Width) + w] == Color.Green)
                     {
-                        values[(h * og.Width) + w] = base_;
+                        values[(h * original.Width) + w] = base_;
                     }
-                    else if (values[(h * og.Width) + w] == Color.Blue)
+                    else if (values[(h * original.Width) + w] == Color.Blue)
                     {
-                        values[(h * og.Width) + w] = top;
+                        values[(h * original.Width) + w] = top;
                     }
-                    else if (values[(h * og.Width) + w] == Color.Red)
+                    else if (values[(h * original.Width) + w] == Color.Red)
                     {
-                        values[(h * og.Width) + w] = left;
+                        values[(h * original.Width) + w] = left;
                     }
-                    else if (values[(h * og.Width) + w] == Color.Lime)
+                    else if (values[(h * original.Width) + w] == Color.Lime)
                     {
-                        values[(h * og.Width) + w] = right;
+                        values[(h * original.Width) + w] = right;
                     }
                 }
             }
-            Texture2D nt = new Texture2D(og.GraphicsDevice, og.Width, og.Height, false, og.Format);
-            nt.SetData(values);
-            brickTextures.Add(key, nt);
+            Texture2D swapped = new Texture2D(original.GraphicsDevice, original.Width, original.Height, false, original.Format);
+            swapped.SetData(values);
+            brickTextures.Add(key, swapped);
             return GetTexture(key);
         }
 

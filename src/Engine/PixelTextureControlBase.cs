@@ -14,7 +14,7 @@ namespace Parkza.Engine
 
         private Texture2D texture;
 
-        private int testCounter = 0;
+        private int movingCount = 0;
         private bool Delay { get; set; }
 
         List<MovingPixelObject> pixels = new List<MovingPixelObject>();
@@ -31,10 +31,10 @@ namespace Parkza.Engine
         {
             if (Delay)
             {
-                testCounter += DELAY_COUNT;
-                if (testCounter >= pixels.Count)
-                    testCounter = pixels.Count;
-                pixels.Take(testCounter).Where(p => !p.Finished).ForEach(p => { p.Update(); });
+                movingCount += DELAY_COUNT;
+                if (movingCount >= pixels.Count)
+                    movingCount = pixels.Count;
+                pixels.Take(movingCount).Where(p => !p.Finished).ForEach(p => { p.Update(); });
             }
             else
             {
@@ -45,7 +45,7 @@ namespace Parkza.Engine
         public void Switch()
         {
             pixels.ForEach(p => p.Switch());
-            testCounter = 0;
+            movingCount = 0;
         }
 
 

@@ -103,7 +103,7 @@ namespace Parkza.Engine
             SpriteBatch.Draw(texture, ScaleAndOffsetRectangle(rect, size), Color.White);
         }
 
-        internal void Draw(Texture2D texture, Vector2 point, float Scale, float Rotation, Color _color, bool p)
+        internal void Draw(Texture2D texture, Vector2 point, float Scale, float Rotation, Color _color, bool center)
         {
             Rectangle rect = new Rectangle((int)point.X, (int)point.Y, texture.Width, texture.Height);
             SpriteBatch.Draw(texture, ScaleAndOffsetRectangle(rect, Scale), null, _color, Rotation, new Vector2(texture.Width / 2, texture.Height / 2), SpriteEffects.None, 0.5f);

@@ -142,9 +142,9 @@ namespace Parkza.Engine
             }
         }
 
-        internal int MeasureStringWidth(string str, int p)
+        internal int MeasureStringWidth(string str, int letterWidth)
         {
-            return ((str.Length) * p) - (int)(p/3f) * str.Count(z => z.ToString() == " ");
+            return ((str.Length) * letterWidth) - (int)(letterWidth/3f) * str.Count(z => z.ToString() == " ");
         }
     }
 }

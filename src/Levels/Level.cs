@@ -57,13 +57,13 @@ namespace Parkza
         {
             this.Balls.Add(ball);
         }
-        public void AddBallSpawner(BallSpawner ball)
+        public void AddBallSpawner(BallSpawner spawner)
         {
-            this.Ballspawners.Add(ball);
+            this.Ballspawners.Add(spawner);
         }
-        public void AddPowerupSpawner(PowerupSpawner ball)
+        public void AddPowerupSpawner(PowerupSpawner spawner)
         {
-            this.Powerupspawners.Add(ball);
+            this.Powerupspawners.Add(spawner);
         }
         public void AddPlatform(Platform platform)
         {
@@ -216,28 +216,28 @@ namespace Parkza
             Game1.SoundSystem.PlaySound(Model.Global.BallExplodeSound, 0.8f);
             x.WantsToBeRemoved = true;
             x.ShotBy = collided != null ? collided.Shooter : null;
-            float num = GetNewSize(x);
+            float newSize = GetNewSize(x);
             List<Ball> list = new List<Ball>();
             if (x.Size != Ball.MinimumSize && Utility.GetRandomTrue(3))
                 this.SpawnPowerup(x);
-            if (num < 3.0)
+            if (newSize < 3.0)
                 return list;
-            int widthFromSize = Ball.GetWidthFromSize((int)num, x);
-            Vector2 vector2_1 = x.Position;
+            int widthFromSize = Ball.GetWidthFromSize((int)newSize, x);
+            Vector2 leftPosition = x.Position;
 
 
-            Vector2 vector2_2 = Utility.Offset(x.Position, x.Width - widthFromSize, 0);
-            float num1 = -4.0f;
-            Vector2 vector2_3 = new Vector2(Math.Abs(x.MovementVector.X), num1);
-            Vector2 vector2_4 = new Vector2(Math.Abs(x.MovementVector.X) * -1f, num1);
-            list.Add(new Ball(vector2_2, vector2_3, this, x.texture, (int)num){Size = (int)num, Speed = x.Speed, Color = x.Color} );
-            list.Add(new Ball(vector2_1, vector2_4, this, x.texture, (int)num){Speed = x.Speed, Color = x.Color} );
-            foreach (var i in list)
+            Vector2 rightPosition = Utility.Offset(x.Position, x.Width - widthFromSize, 0);
+            float upwardSpeed = -4.0f;
+            Vector2 rightMovement = new Vector2(Math.Abs(x.MovementVector.X), upwardSpeed);
+            Vector2 leftMovement = new Vector2(Math.Abs(x.MovementVector.X) * -1f, upwardSpeed);
+            list.Add(new Ball(rightPosition, rightMovement, this, x.texture, (int)newSize){Size = (int)newSize, Speed = x.Speed, Color = x.Color} );
+            list.Add(new Ball(leftPosition, leftMovement, this, x.texture, (int)newSize){Speed = x.Speed, Color = x.Color} );
+            foreach (var half in list)
             {
                 if (x.Sleeping && !x.Exploding)
                 {
-                    i.Sleeping = true;
-                    i.CopyEffectTimer(x);
+                    half.Sleeping = true;
+                    half.CopyEffectTimer(x);
                 }
             }
             return list;
@@ -272,11 +272,11 @@ namespace Parkza
 
         }
 
-        internal void StartEffect(short splashID, byte clearOthers)
+        internal void StartEffect(short effectID, byte clearOthers)
         {
             if (clearOthers == 1)
                 this.EffectStates.Clear();
-            EffectStates.Add((EffectState)splashID);
+            EffectStates.Add((EffectState)effectID);
         }
         public List<StartPositionData> StartPositions { get;  set;}
 

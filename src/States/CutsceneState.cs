@@ -172,11 +172,11 @@ namespace Parkza.States
 
             if (currentLevel == 28)
             {
-                specialSpecial(0);
+                SetUpWalkBackScene(0);
             }
         }
 
-        private void specialSpecial(int currentLevel)
+        private void SetUpWalkBackScene(int currentLevel)
         {
             playerPos = new Vector2(925, 207);
             targets.Add(new Vector2(276, 207));

@@ -16,12 +16,12 @@ namespace Parkza.States
     public int flashInterval { get; set; }
     public Texture2D sunTexture;
 
-    public FlashState(IState nextState, int renderTicks, string text = "ball")
+    public FlashState(IState nextState, int renderTicks, string texture = "ball")
     {
       this.renderTicks = renderTicks;
       this.nextState = nextState;
       this.renderSystem = RenderSystem.GetRenderSystem();
-      this.sunTexture = Global.Content.GetTexture(text);
+      this.sunTexture = Global.Content.GetTexture(texture);
     }
     public void HandleInput(KeyboardState ks, MouseState m)
     {

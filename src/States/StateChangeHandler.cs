@@ -192,13 +192,13 @@ namespace Parkza.States
             stateMachine.ChangeState(new SplashScreenState(ID).WithFadeOutPreviousState(25));
         }
 
-        internal void StartDeathMatchPlayState(int startLife, string p)
+        internal void StartDeathMatchPlayState(int startLife, string script)
         {
             Global.Players.ForEach(z => z.Life = (short)startLife);
 
             Global.Players.ForEach(z => z.CurrentDeathMatchScore = 0);
             Global.Players.Where(z => z.InGame).ForEach(z => z.CurrentlyPlaying = true);
-            stateMachine.ChangeState(new PlayState(0, true, p).WithFadeOutPreviousState(50));
+            stateMachine.ChangeState(new PlayState(0, true, script).WithFadeOutPreviousState(50));
         }
         
 

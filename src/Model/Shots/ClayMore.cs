@@ -28,23 +28,23 @@ namespace Parkza.Model.Shots
         bool Left;
         public override void Update()
         {
-            var f = Position.Y + Height;
-            if (Utility.FuzzyEquals(f, 720, 5))
+            var bottom = Position.Y + Height;
+            if (Utility.FuzzyEquals(bottom, 720, 5))
             {
                 SetFeetPosition(720);
                 return;
             }
 
-            var b = Position.X + (Width / 8);
-            var c = Position.X + (Width) - (Width / 8);
+            var left = Position.X + (Width / 8);
+            var right = Position.X + (Width) - (Width / 8);
 
             var foundPlatform = false;
 
             foreach (Platform item in currentLevel.Platform)
             {
-                if((b >= item.Position.X && b <= item.Position.X + item.Width)
-                    || (c >= item.Position.X && c <= item.Position.X + item.Width)
-                    || (b < item.Position.X + item.Width && c > item.Position.X))
+                if((left >= item.Position.X && left <= item.Position.X + item.Width)
+                    || (right >= item.Position.X && right <= item.Position.X + item.Width)
+                    || (left < item.Position.X + item.Width && right > item.Position.X))
                 {
                     if (Utility.FuzzyEquals(item.Position.Y, Position.Y + Height, 5))
                     {
