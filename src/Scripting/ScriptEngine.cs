@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using Parkza.Engine;
 using System.Reflection;
 using Parkza.Model;
@@ -125,12 +126,12 @@ namespace Scripting
                     obj = objectRetriever.GetObjectByName(list[0]);
                 }
                 prop = list[1].ToLower();
-                value = list[2].ToLower();
+                value = list[2];
             }
             else
             {
                 prop = list[0].ToLower();
-                value = list[1].ToLower();
+                value = list[1];
             }
 
             var pi = obj.GetType().GetProperties().First(p => p.Name.ToLower() == prop);
@@ -153,7 +154,7 @@ namespace Scripting
             }
             if (mi.GetParameters().First().ParameterType == typeof(float))
             {
-                return float.Parse(resolvedParam);
+                return float.Parse(resolvedParam, CultureInfo.InvariantCulture);
             }
             if (mi.GetParameters().First().ParameterType == typeof(bool))
             {
@@ -167,7 +168,7 @@ namespace Scripting
             if(mi.GetParameters().First().ParameterType == typeof(Vector2))
             {
                 var res = resolvedParam.Split(',');
-                return new Vector2(float.Parse(res[0]), float.Parse(res[1]));
+                return new Vector2(float.Parse(res[0], CultureInfo.InvariantCulture), float.Parse(res[1], CultureInfo.InvariantCulture));
             }
             if (parameterParsers.ContainsKey(mi.GetParameters().First().ParameterType))
             {
@@ -340,7 +341,7 @@ namespace Scripting
                 {
                     responser.DisplayMessage("Syntax error at: " + i + " " + e.Message);
                 }
-                return null;
+                return expectCommand ? null : new Command { CommandText = command };
             }
         }
 
@@ -391,6 +392,7 @@ namespace Scripting
             if (prop == null)
             {
                 Output(name + " does not exist in: " + obj.GetType().Name);
+                return null;
             }
             return prop.GetSetMethod();
         }
