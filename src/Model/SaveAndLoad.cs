@@ -53,6 +53,7 @@ namespace Parkza.Model
                 }
                 catch
                 {
+                    Finished = true;
                 }
             }
         }
@@ -196,27 +197,32 @@ namespace Parkza.Model
 
             Stream stream = null;
             
-            if (container.FileExists(filename))
+            try
             {
-                // open the file
-                stream = container.OpenFile(filename, FileMode.Open);
+                if (container.FileExists(filename))
+                {
+                    // open the file
+                    stream = container.OpenFile(filename, FileMode.Open);
 
-                // read from the file
-                XmlSerializer serializer = new XmlSerializer(typeof(SaveGame));
-                SaveGame saveGame = (SaveGame)serializer.Deserialize(stream);
+                    // read from the file
+                    XmlSerializer serializer = new XmlSerializer(typeof(SaveGame));
+                    SaveGame saveGame = (SaveGame)serializer.Deserialize(stream);
 
-                // assign the save game data
-                Global.SkipWorld = saveGame.level;
+                    // assign the save game data
+                    Global.SkipWorld = saveGame.level;
+                }
+                else
+                {
+                    Global.SkipWorld = 1;
+                }
             }
-            else
+            finally
             {
-                Global.SkipWorld = 1;
+                if (stream != null)
+                    stream.Close();
+                if (container != null)
+                    container.Dispose();
             }
-
-            if (stream != null)
-                stream.Close();
-            if (container != null)
-                container.Dispose();
             Finished = true;
         }
 
