@@ -130,7 +130,7 @@ namespace Parkza
         public static string FillWithZeroes(this string t, int count)
         {
 
-            string s= new string('0', count - t.Length);
+            string s= new string('0', Math.Max(0, count - t.Length));
             return s+t;
 
         }
@@ -326,7 +326,7 @@ namespace Parkza
         }
         public static void Draw(this SpriteBatch sb, Texture2D t, Vector2 position, float scale, float rotation, Color color, bool center)
         {
-            sb.Draw(t, position, null, color, rotation,new Vector2(t.Width/2,t.Height/2), scale, SpriteEffects.None, 0.5f);
+            sb.Draw(t, position, null, color, rotation, center ? new Vector2(t.Width/2,t.Height/2) : Vector2.Zero, scale, SpriteEffects.None, 0.5f);
         }
         public static void Draw(this SpriteBatch sb, Texture2D t, Vector2 position, float scale, float rotation, Color color)
         {
@@ -373,7 +373,7 @@ return list;
         {
             Rectangle area = new Rectangle(x, y, 1, 1);
             Color[] color = new Color[1];
-            if (x < t.Width && y < t.Height && x > 0 && y > 0)
+            if (x < t.Width && y < t.Height && x >= 0 && y >= 0)
                 t.GetData<Color>(0, area, color, 0, 1);
             else
                 return CollisionColor; 
@@ -685,7 +685,7 @@ public static void Draw(this SpriteBatch sb, Texture2D t, int x, int y)
 
         public static Rectangle ShrinkHorizontal(this Rectangle r, int percent)
         {
-            return new Rectangle(r.X + (int)(r.Width*0.25f), r.Y, (int)(r.Width*0.5f), r.Height);
+            return new Rectangle(r.X + (int)(r.Width*percent/200f), r.Y, (int)(r.Width*percent/100f), r.Height);
         }
 
 
@@ -721,7 +721,7 @@ public static void Draw(this SpriteBatch sb, Texture2D t, int x, int y)
         public static float Close(float from, float fromA, float fromB)
         {
             float decide = 10000;
-            for (int i = 0; i < fromB - fromA; i += 4)
+            for (int i = 0; i <= fromB - fromA; i++)
                 decide = Closest(from, fromA + i, decide);
             return decide;
         }
@@ -773,7 +773,7 @@ public static void Draw(this SpriteBatch sb, Texture2D t, int x, int y)
         public static float Distance(this Vector2 a, Vector2 b)
         {
             Vector2 v = a.Subtract(b);
-            return (int)Math.Sqrt((v.X * v.X) + (v.Y * v.Y));
+            return (float)Math.Sqrt((v.X * v.X) + (v.Y * v.Y));
 
         }
 
