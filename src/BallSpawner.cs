@@ -35,7 +35,7 @@ namespace Parkza
 				SpawnBall();
 			}
 			started = true;
-			if (spawned > max_balls)
+			if (spawned >= max_balls)
 			{
 				WantsToBeRemoved = true;
 				return;

@@ -33,12 +33,12 @@ namespace Parkza
 
         public bool MSEllapsed(long ms)
         {
-            return Utility.MSEllapsed(stamp, ms);
+            return Utility.MSEllapsed(stamp, ms + pauseDiff + GetPauseDiff());
         }
 
         public bool TimePassed()
         {
-            return Utility.MSEllapsed(stamp, _ms);
+            return Utility.MSEllapsed(stamp, _ms + pauseDiff + GetPauseDiff());
         }
 
         public DateTime pauseStart { get; set; }

@@ -32,7 +32,7 @@ namespace Parkza.Tests
             game.Do(() =>
             {
                 Global.PlayerFactory.UpdatePlayerNames();
-                Assert.All(Global.Players, p => Assert.Equal("Player  " + p.PlayerID, p.Name));
+                Assert.All(Global.Players, p => Assert.Equal("Player " + p.PlayerID, p.Name));
             });
         }
 

@@ -46,7 +46,7 @@ namespace Parkza.Model
             }
             if (this.movementVector.X > 0)
             {
-                if (this.Position.X + this.texture.Width > MaxRight)
+                if (this.Position.X + this.Width > MaxRight)
                 {
                     this.movementVector = new Vector2(this.movementVector.X * -1, 0);
                 }

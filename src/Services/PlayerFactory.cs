@@ -68,7 +68,7 @@ namespace Parkza.Services
                 }
                 else
                 {
-                    player.Name = string.Format("{0} {1}", "Player ", player.PlayerID);
+                    player.Name = string.Format("{0} {1}", "Player", player.PlayerID);
                 }
             }
         }

@@ -26,7 +26,7 @@ namespace Parkza.Engine
             for (int i = 0; i < words.Length; i++)
             {
                 var current = textMeasurer.MeasureString(words[i]);
-                if (currentLineWidth + space.X + current.X > pageWidth)
+                if (currentLine != string.Empty && currentLineWidth + space.X + current.X > pageWidth)
                 {
                     currentLineWidth = 0;
                     pages.Last().Add(currentLine);

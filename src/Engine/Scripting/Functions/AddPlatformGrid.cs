@@ -35,7 +35,7 @@ namespace Parkza.Engine.Scripting.Functions
             if (p.Count > 3)
             {
                 p.TryGetNumber(3, out w, 0);
-                p.TryGetNumber(4, out h, 0);
+                p.TryGetNumber(4, out h, 1);
             }
             else
             {

@@ -28,7 +28,7 @@ namespace Parkza.Engine.Scripting.Functions
             if (name.ToLower() == "cap")
             {
                 float value = 100f;
-                p.TryGetNumber(1, out value);
+                p.TryGetNumber(1, out value, 100f);
                 Global.CapMovementVector = value;
             }
             return null;
